@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DontDestroyMe : MonoBehaviour
+{
+	void Awake()
+	{
+		DontDestroyOnLoad (gameObject);
+	}
+}

@@ -1,0 +1,26 @@
+using Us.Mobile.CoreBase.Controller;
+using UnityEngine;
+using UnityEngine.Assertions;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Newtonsoft.Json.Linq;
+using MivoVex.Game.Domino.Controller;
+using Us.Mobile.CoreBase;
+using Us.Mobile.Mocay;
+using Broadcast;
+using com.ootii.Messages;
+
+namespace Us.Mobile.CoreBase
+{
+    /// <summary>
+    /// Inherits the idle-exit and reconnect handling of BaseAppScript and adds no behavior of its
+    /// own.
+    /// </summary>
+    public class BaseGameScript : BaseAppScript
+    {
+        public BaseGameScript ()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Us.Mobile.Engine.Controller;
+using Us.Mobile.Engine.View;
+using Us.Mobile.Mocay;
+using Us.Mobile.Mocay.View;
+using UnityEngine.SceneManagement;
+using DG.Tweening;
+using Broadcast;
+namespace Us.Mobile.CoreBase.Controller
+{
+    /// <summary>
+    /// Only passes the view to UIController and adds no handling of its own.
+    /// </summary>
+    public class PopupController : UIController
+    {
+        public PopupController(Interface.IView view)
+            : base(view)
+        {
+            
+        }
+    }
+}
