@@ -4,7 +4,7 @@ using UnityEngine;
 using Us.Mobile.CoreBase;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using System;
 using UnityEngine.Events;
 using DG.Tweening;

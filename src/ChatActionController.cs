@@ -1,5 +1,5 @@
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Chat action control

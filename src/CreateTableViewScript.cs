@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Us.Mobile.CoreBase.View;
 using Us.Mobile.Utilites;
 
 public class CreateTableViewScript : BaseAppScript

@@ -4,20 +4,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DG.Tweening;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Spine;
 using Spine.Unity;
 using Styx;
-using UI;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utility;
 using com.cubeia.firebase.io.protocol;
-using Styx.Common;
 using AssetBundles;
 
 public class GameControl : MonoBehaviour {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Us.Mobile.CoreBase.View;
-using Tallarix.Abstract;
 using DG.Tweening;
 using UnityEngine.UI;
 using Us.Mobile.Utilites;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
 using LitJson;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 public class InviteFriendController : BaseAppController {
 	public InviteFriendController(Interface.IView view):base(view) {}
 

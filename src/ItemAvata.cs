@@ -2,7 +2,7 @@ using UnityEngine;
 
 using UnityEngine.UI;
 using LitJson;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// One avatar choice in the avatar popup; its texture is cached by id in ListAvata.

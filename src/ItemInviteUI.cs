@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Us.Mobile.Utilites;
 using DG.Tweening;
 using LitJson;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Invitable player data filled from the server list.

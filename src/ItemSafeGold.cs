@@ -2,7 +2,7 @@ using UnityEngine;
 
 using UnityEngine.UI;
 using LitJson;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Gold safe icon for one denomination; isRut marks withdraw mode, otherwise a click deposits.

@@ -1,8 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using DigitalRubyShared;
-using DanielLochner.Assets.SimpleScrollSnap;
 
 public class ItemTheNap : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Us.Mobile.Mocay;
 using DG.Tweening;
 using UnityEngine.UI;
 using Broadcast;

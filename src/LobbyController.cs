@@ -8,14 +8,10 @@ using Styx;
 using com.cubeia.firebase.io.protocol;
 using Event = com.cubeia.firebase.io.protocol.Event;
 using com.cubeia.firebase.io.protocol.Enums;
-using com.cubeia.games.poker.io.protocol;
-using com.cubeia.games.poker.io.protocol.Enums;
-using com.cubeia.games.poker.io.protocol.apps.init;
 
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using UnityEngine.UI;
-using com.cubeia.games.poker.io.protocol.apps.debug;
 using System.Linq;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;

@@ -7,7 +7,7 @@ using Us.Mobile.CoreBase;
 using Listener;
 using com.cubeia.firebase.io.protocol;
 using Styx;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using com.cubeia.firebase.io.protocol.Enums;
 using System.Text;
 using System.Collections.Generic;

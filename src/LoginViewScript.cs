@@ -3,7 +3,6 @@ using System.Collections;
 using Us.Mobile.CoreBase;
 using AppConfig;
 using Interface;
-using GameUtils;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;

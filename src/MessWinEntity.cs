@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Sfs2X.Entities.Data;
-using Utils;
 
 public class MessWinEntity : ChatHistoryEntity {
 

@@ -1,7 +1,7 @@
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
 using Listener;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Styx;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,15 +4,11 @@ using System;
 using Us.Mobile.CoreBase;
 using System.Collections.Generic;
 using DG.Tweening;
-using Us.Mobile.VuaXocDia.Cubeia.Network;
-using Us.Mobile.VuaXocDia.Cubeia.GameContext.Texas.Util.Comparator;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Spine.Unity;
 using Spine;
 using Us.Mobile.Utilites;
-using SimpleJSON;
-using Us.Mobile.Core;
 
 public class MiniDiceViewScript : BaseAppScript {
   public List<PlayersViewScript> listPlayersView;

@@ -1,4 +1,4 @@
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;

@@ -9,7 +9,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Us.Mobile.CoreBase.View;
 using Us.Mobile.Utilites;
 public class NotiNewsViewScript : BaseAppScript
 {

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 public class PoaymoenotoController : BaseAppController
 {
     public PoaymoenotoController(Interface.IView iview) : base(iview)

@@ -9,7 +9,6 @@ using CompleteProject;
 using Styx;
 using Us.Mobile.CoreBase;
 using Us.Mobile.Utilites;
-using Us.Mobile.UserAccount;
 using Interface;
 
 /// <summary>

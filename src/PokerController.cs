@@ -1,5 +1,5 @@
 using System.Collections;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Styx;
 using UnityEngine;
 using Us.Mobile.CoreBase;
@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text;
 using Interface;
 using Listener;
-using Service;
 
 public class PokerController : BaseAppController {
 

@@ -1,11 +1,10 @@
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Us.Mobile.CoreBase.Controller;
 using UnityEngine;
 using Interface;
 using Listener;
 using Styx;
 
-using com.cubeia.firebase.io;
 using com.cubeia.firebase.io.protocol;
 
 /// <summary>

@@ -5,7 +5,6 @@ using Interface;
 using UnityEngine;
 using UnityEngine.UI;
 using Us.Mobile.CoreBase;
-using Us.Mobile.CoreBase.Manager;
 using com.cubeia.firebase.io.protocol;
 using System.Text.RegularExpressions;
 

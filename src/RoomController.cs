@@ -3,21 +3,17 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol;
-using com.cubeia.firebase.io;
 using Us.Mobile.CoreBase.Controller;
 using Us.Mobile.CoreBase;
 using Interface;
 using Styx;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using System;
 using Listener;
 using System.Collections.Generic;
 using System.Text;
 using AppConfig;
 using com.cubeia.firebase.io.protocol.Enums;
-using com.cubeia.firebase.io.protocol.Enums.common;
-using UnityStandardAssets.CrossPlatformInput;
-using PackageCard;
 
 public class RoomController : BaseAppController
 {

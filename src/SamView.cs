@@ -4,7 +4,6 @@ using System;
 using Us.Mobile.CoreBase;
 using System.Collections.Generic;
 using Interface;
-using Cubeia;
 using System.Collections;
 using System.Linq;
 

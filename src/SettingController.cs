@@ -1,4 +1,4 @@
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Us.Mobile.CoreBase.Controller;
 using UnityEngine;
 using Interface;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Quobject.SocketIoClientDotNet.Client;
 using Quobject.EngineIoClientDotNet.ComponentEmitter;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using UnityEngine.SceneManagement;
 using System.Xml.Serialization;
 

@@ -5,7 +5,7 @@ using System.Text;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
 using Styx;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Listener;
 using Interface;
 using Us.Mobile.CoreBase;

@@ -1,15 +1,12 @@
 using System;
-using com.cubeia.firebase.api.protocol;
 using Styx;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using com.cubeia.firebase.io.protocol;
-using com.cubeia.firebase.io;
-using com.cubeia.firebase.api.lobby;
 using Newtonsoft.Json;
 
 public class TaLaController : BaseAppController

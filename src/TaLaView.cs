@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using View;
 
 public class TaLaView : BaseAppScript, IHasChanged
 {

@@ -3,16 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using Interface;
 using Listener;
-using Timaz;
 using CompleteProject;
 using Facebook.Unity;
-using Us.Mobile.UserAccount;
 using Sboy = Newtonsoft.Json;
 using JC = Newtonsoft.Json.Linq;
 using Random = UnityEngine.Random;
 using Us.Mobile.Utilites;
 using Styx;
-using ExitGames.Client.Photon;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
 

@@ -2,13 +2,11 @@ using UnityEngine;
 using System;
 using System.Collections;
 using DG.Tweening;
-using Sfs2X.Entities.Data;
 using UnityEngine.UI;
-using Sfs2X.Util;
 using System.Collections.Generic;
 using Us.Mobile.CoreBase;
 using UnityEngine.Events;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
 public class VuaBaiViewScript : BaseAppScript {

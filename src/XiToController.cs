@@ -7,11 +7,9 @@ using com.cubeia.firebase.io.protocol;
 using Styx;
 using System.Collections;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using System;
-using com.cubeia.firebase.io;
 using com.cubeia.firebase.io.protocol.Enums;
-using BaseCallBack;
 
 public class XiToController : BaseAppController
 {

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using Us.Mobile.CoreBase;
 using Us.Mobile.Utilites;
 using Slider = UnityEngine.UI.Slider;
-using View;
 using Interface;
 using System;
 using DG.Tweening;

@@ -8,7 +8,6 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Us.Mobile.CoreBase;
-using Us.Mobile.Utility;
 using Us.Mobile.Utilites;
 
 public class XocDiaView : BaseAppScript

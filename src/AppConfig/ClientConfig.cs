@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using Broadcast;
 
 namespace AppConfig

@@ -4,11 +4,9 @@ using Us.Mobile.CoreBase.Controller;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Us.Mobile.CoreBase;
-using Us.Mobile.Mocay;
 using Broadcast;
-using com.ootii.Messages;
 
 namespace Us.Mobile.CoreBase
 {

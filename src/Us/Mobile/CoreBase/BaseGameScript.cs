@@ -4,11 +4,8 @@ using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json.Linq;
-using MivoVex.Game.Domino.Controller;
 using Us.Mobile.CoreBase;
-using Us.Mobile.Mocay;
 using Broadcast;
-using com.ootii.Messages;
 
 namespace Us.Mobile.CoreBase
 {

@@ -1,13 +1,5 @@
 using Broadcast;
-using com.ootii.Messages;
-using MivoVex.Game.Domino.Controller;
-using MivoVex.Game.Domino.View;
 using UnityEngine;
-using Us.Mobile.Engine;
-using Us.Mobile.Engine.Controller;
-using Us.Mobile.Engine.View;
-using Us.Mobile.Mocay;
-using Us.Mobile.Mocay.View;
 using UnityEngine.SceneManagement;
 namespace Us.Mobile.CoreBase.Controller
 {

@@ -1,7 +1,3 @@
-using Us.Mobile.Engine.Controller;
-using Us.Mobile.Engine.View;
-using Us.Mobile.Mocay;
-using Us.Mobile.Mocay.View;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using Broadcast;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Us.Mobile.Mocay;
 
 namespace Us.Mobile.CoreBase.Extention
 {
