@@ -94,7 +94,7 @@ public class BanhViewScript : BaseAppScript
         PopupAndLoadingScript.instance.ShowLoading();
         Controller.OnHandleUIEvent("SendReceiveGoldRequest");
     }
-    public void ReceiveGoldResponse(object[] param)
+    public void ReceiveGoldResponse(params object[] param)
     {
         List<ItemReceiveGoldData> listReceiveGoldData = (List<ItemReceiveGoldData>)param[0];
         // The list is only rebuilt when the item count changes; a reply with the same count only
@@ -372,7 +372,7 @@ public class BanhViewScript : BaseAppScript
     [SerializeField]
     Text txt_sum_ket;
     List<ItemReceiveGoldData> listReceiveGoldData = new List<ItemReceiveGoldData>();
-    public void KetBacResponse(object[] param) // Ket bac
+    public void KetBacResponse(params object[] param) // Ket bac
     {
         PopupAndLoadingScript.instance.HideLoading();
 

@@ -11,7 +11,6 @@ using Styx;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using com.cubeia.firebase.io.protocol;

@@ -13,7 +13,7 @@ public class IconChip : MonoBehaviour {
     Image muccuocImg;
     public PlayersViewScript player;
     public Transform parent;
-    public void SetInfoMucCuoc(long muccuoc,PlayersViewScript player,long tienbandau = -1){
+    public void SetInfoMucCuoc(long muccuoc,PlayersViewScript player = null,long tienbandau = -1){
         
         this.muccuoc = muccuoc;
         if (player != null)

@@ -923,7 +923,7 @@ public class LiengView : BaseAppScript
 					}
 					message.text = temp;
 				}
-				else if (pl.GetComponent<PlayerPokerDisplay> ().myStt != PlayerPokerDisplay.MyStatus.FOLD)
+				else if (pl.GetComponent<PlayerPokerDisplay> ().myStt != PlayerPokerDisplay.BetStatus.UP_BAI)
 				{
 					pl.CardHand.SetCardKhiKetThucGamePoker (listPlayers [i].cards, 0.1f);
 				}

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Us.Mobile.CoreBase;
+using Interface;
 using Us.Mobile.Utilites;
 
 

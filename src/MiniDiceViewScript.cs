@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Us.Mobile.CoreBase;
+using Interface;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.Events;

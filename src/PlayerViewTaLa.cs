@@ -7,6 +7,7 @@ using Us.Mobile.Utilites;
 using Spine.Unity;
 using Spine;
 using UnityEngine.Events;
+using View;
 
 /// <summary>
 /// Seat view for one player at a Ta La table. It holds the name, balance, VIP level and avatar, and

@@ -8,6 +8,7 @@ using Spine;
 using Spine.Unity;
 using Us.Mobile.Utilites;
 using UnityEngine.Events;
+using View;
 
 /// <summary>
 /// Seat view shared by the TLMN, Poker, Lieng, Sam and XiTo tables. It adds a card hand, a card

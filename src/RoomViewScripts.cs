@@ -9,7 +9,6 @@ using DG.Tweening;
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 using UnityEngine.EventSystems;
 
 public class RoomViewScripts : BaseAppScript

@@ -10,6 +10,7 @@ using Slider = UnityEngine.UI.Slider;
 using Interface;
 using System;
 using DG.Tweening;
+using View;
 public class XiToView : BaseAppScript
 {
     public static XiToView instance;

@@ -1,6 +1,5 @@
 using Us.Mobile.CoreBase.Controller;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json.Linq;

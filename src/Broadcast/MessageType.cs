@@ -1,0 +1,10 @@
+namespace Broadcast
+{
+    public enum MessageType
+    {
+        LangChanged,
+        CheckUpdate,
+        UpdateChange,
+        Ping
+    }
+}

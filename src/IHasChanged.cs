@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a view whose card layout changes when cards are dragged and dropped.
+/// </summary>
+public interface IHasChanged
+{
+}

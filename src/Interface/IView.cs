@@ -1,0 +1,10 @@
+namespace Interface
+{
+    /// <summary>
+    /// A screen that its controller updates by handler name.
+    /// </summary>
+    public interface IView
+    {
+        void OnUpdateView(string name, params object[] args);
+    }
+}

@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The part Unity would play: builds the first scene, holds the scene and prefab tables, loads
+/// "login" and runs the frame loop. Console lines stand for taps; "screen" prints what is shown.
+/// Tests boot the same host in-process.
+/// </summary>
+public class GameHost
+{
+	public const float FrameTime = 1f / 30f;
+
+	/// <summary>Scene name -> the scripts its root object holds.</summary>
+	public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
+	{
+		{ "login", new[] { typeof(LoginViewScript) } },
+		{ "lobby", new[] { typeof(LobbyViewScript) } },
+		{ "room", new[] { typeof(RoomViewScripts) } },
+		{ "register", new[] { typeof(RegisterViewScript) } },
+		{ "setting", new[] { typeof(SettingViewScript) } },
+		{ "select_type_play", new[] { typeof(PanelSelectTypePlay) } },
+		{ "gopy", new[] { typeof(GopYViewScript) } },
+		{ "info_player", new[] { typeof(InfoPlayerViewScript) } },
+		{ "banh", new[] { typeof(BanhViewScript) } },
+		{ "invite_friend", new[] { typeof(InviteFriendViewScript) } },
+		{ "vuabai", new[] { typeof(VuaBaiViewScript) } },
+		{ "caothu", new[] { typeof(CaoThuViewScript) } },
+		{ "dothu", new[] { typeof(DoThuViewScript) } },
+		{ "poaymoenoto", new[] { typeof(PoaymoenotoViewScript) } },
+		{ "create_table", new[] { typeof(CreateTableViewScript) } },
+		{ "read_mail", new[] { typeof(ReadMailViewScript) } },
+		{ "history_hu", new[] { typeof(HistoryHuViewScript) } },
+		{ "change_bet", new[] { typeof(PanelChangeBetViewScript) } },
+		{ "hu_help", new[] { typeof(PanelHelpHu) } },
+		{ "rule_help", new Type[0] },
+		{ "noti_news", new[] { typeof(NotiNewsViewScript) } },
+		{ "tlmn", new[] { typeof(TLMNViewScript) } },
+		{ "sam", new[] { typeof(SamView) } },
+		{ "tala", new[] { typeof(TaLaView) } },
+		{ "maubinh", new[] { typeof(MauBinhViewScript) } },
+		{ "poker", new[] { typeof(PokerView) } },
+		{ "lieng", new[] { typeof(LiengView) } },
+		{ "xito", new[] { typeof(XiToView) } },
+		{ "xocdia", new[] { typeof(XocDiaView) } },
+		{ "mini_dice", new[] { typeof(MiniDiceViewScript) } },
+	};
+
+	/// <summary>Prefab name (AppConfig.PrefabsName) -> the scripts its root object holds.</summary>
+	public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
+	{
+		{ "ItemBet", new[] { typeof(ItemBetUI) } },
+		{ "ItemGame", new[] { typeof(ItemGame) } },
+		{ "Player", new[] { typeof(PlayersViewScript) } },
+		{ "PlayerMauBinh", new[] { typeof(PlayersViewScriptMauBinh) } },
+		{ "PlayerTaLa", new[] { typeof(PlayerViewTaLa) } },
+		{ "PlayerPoker", new[] { typeof(PlayerPokerDisplay) } },
+		{ "ItemReceiveGold", new[] { typeof(ItemReceiveGold) } },
+		{ "ItemAvata", new[] { typeof(ItemAvata) } },
+		{ "ItemDoThu", new[] { typeof(ItemDoThu) } },
+		{ "ItemValueGold", new[] { typeof(ItemValueGold) } },
+		{ "ItemSafeGold", new[] { typeof(ItemSafeGold) } },
+		{ "ItemRank", new[] { typeof(ItemRankUI) } },
+		{ "ItemMail", new[] { typeof(ItemMailUI) } },
+		{ "ItemInvite", new[] { typeof(ItemInviteUI) } },
+		{ "ItemJackpot", new[] { typeof(ItemHistoryJackpotUI) } },
+		{ "ItemNapThe", new[] { typeof(ItemTheNap) } },
+		{ "ChipPoker", new[] { typeof(ChipPoker) } },
+		{ "Img_Lich_Su", new[] { typeof(ItemHistoryMiniDice) } },
+	};
+
+	/// <summary>Scripts of the first scene, the one Unity plays first.</summary>
+	public static readonly Type[] FirstScene =
+	{
+		typeof(GameControl), typeof(SocketIOController), typeof(PopupAndLoadingScript),
+		typeof(LoadAssetBundle), typeof(SoundControl),
+	};
+
+	public JObject Settings;
+
+	public GameHost(JObject settings)
+	{
+		Settings = settings ?? new JObject();
+	}
+
+	public static JObject ReadSettings(string path)
+	{
+		return File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+	}
+
+	string Setting(string key, string fallback)
+	{
+		string v = (string)Settings[key];
+		return string.IsNullOrEmpty(v) ? fallback : v;
+	}
+
+	/// <summary>Builds the first scene and loads "login".</summary>
+	public void Boot()
+	{
+		EngineLoop.Reset();
+		EngineLoop.DataPath = Setting("dataPath", Path.Combine(AppContext.BaseDirectory, "data"));
+		EngineLoop.ResourcesPath = Setting("resourcesPath", Path.Combine(AppContext.BaseDirectory, "Resources"));
+		AppConfig.LinkFixed.URL_CONFIG = Setting("configUrl", AppConfig.LinkFixed.URL_CONFIG);
+		AppConfig.LinkFixed.URL_TRACKING = Setting("trackingUrl", AppConfig.LinkFixed.URL_TRACKING);
+		EngineLoop.SceneTable.Clear();
+		EngineLoop.PrefabTable.Clear();
+		foreach (var s in Scenes)
+			EngineLoop.SceneTable[s.Key] = AddScripts(s.Value);
+		foreach (var p in Prefabs)
+			EngineLoop.PrefabTable[p.Key] = AddScripts(p.Value);
+		EngineLoop.SceneTable["main"] = AddScripts(FirstScene);
+		SceneManager.LoadScene("main");
+		LoadAssetBundle.LoadScene("login", "login", null, 0.01f);
+	}
+
+	static Action<GameObject> AddScripts(Type[] types)
+	{
+		return go => { foreach (var t in types) go.AddComponent(t); };
+	}
+
+	public void Frame(float dt = FrameTime)
+	{
+		EngineLoop.Frame(dt);
+	}
+
+	/// <summary>Runs frames until the condition holds or the wall-clock time is up; network and
+	/// HTTP answers arrive on other threads, so each frame leaves them a moment.</summary>
+	public bool RunUntil(Func<bool> done, float seconds = 10f)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < end)
+		{
+			Frame();
+			if (done()) return true;
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	/// <summary>Runs frames for this much game time.</summary>
+	public void Run(float seconds)
+	{
+		for (float t = 0; t < seconds; t += FrameTime)
+		{
+			Frame();
+			Thread.Sleep(1);
+		}
+	}
+
+	/// <summary>The live component of this type name in the loaded scenes, if any.</summary>
+	public static Component Find(string typeName)
+	{
+		foreach (var go in AllObjects())
+			foreach (var c in go.GetComponents<Component>())
+				if (c != null && c.GetType().Name == typeName && go.activeInHierarchy)
+					return c;
+		return null;
+	}
+
+	public static T Find<T>() where T : Component
+	{
+		return Find(typeof(T).Name) as T;
+	}
+
+	static IEnumerable<GameObject> AllObjects()
+	{
+		foreach (var root in EngineLoop.RootObjects())
+			foreach (var go in Walk(root))
+				yield return go;
+	}
+
+	static IEnumerable<GameObject> Walk(GameObject go)
+	{
+		yield return go;
+		for (int i = 0; i < go.transform.childCount; i++)
+			foreach (var c in Walk(go.transform.GetChild(i).gameObject))
+				yield return c;
+	}
+
+	/// <summary>
+	/// One console line, doing what a tap would:
+	///   tap Type.Method [args]    call a public method of a loaded script
+	///   type Type.field text      type into an InputField field
+	///   toggle Type.field on|off  switch a Toggle field
+	///   press Type.field          click a Button field
+	///   screen                    the active objects of the loaded scenes with their texts
+	/// </summary>
+	public string Do(string line)
+	{
+		string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length == 0) return "";
+		if (parts[0] == "screen") return Screen();
+		if (parts.Length < 2) return "? " + line;
+		string[] target = parts[1].Split('.');
+		Component c = Find(target[0]);
+		if (c == null) return "no loaded " + target[0];
+		string rest = parts.Length > 2 ? parts[2] : "";
+		switch (parts[0])
+		{
+			case "tap":
+				return Call(c, target[1], rest);
+			case "type":
+				((InputField)Field(c, target[1])).text = rest;
+				return "ok";
+			case "toggle":
+				((Toggle)Field(c, target[1])).isOn = rest == "on";
+				return "ok";
+			case "press":
+				((Button)Field(c, target[1])).onClick.Invoke();
+				return "ok";
+		}
+		return "? " + line;
+	}
+
+	static object Field(Component c, string name)
+	{
+		for (Type t = c.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(c);
+		}
+		throw new ArgumentException("no field " + name);
+	}
+
+	static string Call(Component c, string method, string rest)
+	{
+		string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ');
+		MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+		if (m == null) return "no method " + method + " with " + args.Length + " args";
+		object[] values = m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+		m.Invoke(c, values);
+		return "ok";
+	}
+
+	/// <summary>The active objects of the loaded scenes, with their texts.</summary>
+	public static string Screen()
+	{
+		var sb = new StringBuilder();
+		foreach (var root in EngineLoop.RootObjects())
+			Dump(root, 0, sb);
+		return sb.ToString();
+	}
+
+	static void Dump(GameObject go, int depth, StringBuilder sb)
+	{
+		if (!go.activeSelf) return;
+		string texts = "";
+		var text = go.GetComponent<Text>();
+		if (text != null && !string.IsNullOrEmpty(text.text)) texts += " \"" + text.text + "\"";
+		var input = go.GetComponent<InputField>();
+		if (input != null) texts += " [" + input.text + "]";
+		var toggle = go.GetComponent<Toggle>();
+		if (toggle != null) texts += toggle.isOn ? " (on)" : " (off)";
+		bool hasContent = texts.Length > 0 || depth == 0;
+		if (hasContent) sb.Append(new string(' ', depth * 2)).Append(go.name).Append(texts).Append('\n');
+		for (int i = 0; i < go.transform.childCount; i++)
+			Dump(go.transform.GetChild(i).gameObject, depth + 1, sb);
+	}
+}
