@@ -105,9 +105,9 @@ public class GameHost
 	/// <summary>Builds the first scene and loads "login".</summary>
 	public void Boot()
 	{
-		EngineLoop.Reset();
 		EngineLoop.DataPath = Setting("dataPath", Path.Combine(AppContext.BaseDirectory, "data"));
 		EngineLoop.ResourcesPath = Setting("resourcesPath", Path.Combine(AppContext.BaseDirectory, "Resources"));
+		EngineLoop.Reset();
 		AppConfig.LinkFixed.URL_CONFIG = Setting("configUrl", AppConfig.LinkFixed.URL_CONFIG);
 		AppConfig.LinkFixed.URL_TRACKING = Setting("trackingUrl", AppConfig.LinkFixed.URL_TRACKING);
 		EngineLoop.SceneTable.Clear();

@@ -99,6 +99,11 @@ namespace UnityEngine
 			var child = new GameObject(name);
 			Reparent(child.transform, owner.transform);
 			if (type == typeof(GameObject)) return child;
+			// A component sits in a holder of its own, as in a built scene, so that scripts can show or
+			// hide it through transform.parent without touching its owner.
+			var holder = new GameObject(name);
+			Reparent(holder.transform, owner.transform);
+			Reparent(child.transform, holder.transform);
 			if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
 			return child.AddComponent(type);
 		}
