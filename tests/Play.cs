@@ -124,4 +124,23 @@ public sealed class Play : IDisposable
 		Service(new { evt = "0", data = new { Userid = 12, Username = user, AG = money, LQ = 0, VIP = 1, MVip = 10, A = "3", NM = 0, MT = 0, Tinyurl = "" } });
 		Assert.True(Until(() => Loaded("lobby")), "lobby not loaded");
 	}
+
+	/// <summary>From the lobby, pick a game: selectG, then the bet list ("ltv") opens the room.</summary>
+	public void EnterRoom(string gameId)
+	{
+		Do("tap LobbyViewScript.ClickItemGame " + gameId + " 127.0.0.1");
+		Assert.Equal(gameId, ExpectEvt("selectG")["gameid"].ToString());
+		Service(new { evt = "ltv", data = new[] { new { mark = 100, ag = 1000, condition = 0, currplay = 2 }, new { mark = 500, ag = 5000, condition = 0, currplay = 0 } } });
+		Assert.True(Until(() => Loaded("room")), "room not loaded");
+	}
+
+	/// <summary>From the room, join a table by its id; the join answer opens the game's scene.</summary>
+	public void JoinTable(string scene, int tableId = 7)
+	{
+		Do("type RoomViewScripts.inputIdTable " + tableId);
+		Do("tap RoomViewScripts.ClickSearchTableTheoId");
+		Assert.Equal(tableId, (int)Expect(p => (string)p["type"] == "JoinRequestPacket")["tableid"]);
+		Send(new { type = "JoinResponsePacket", tableid = tableId, seat = 0, status = "OK" });
+		Assert.True(Until(() => Loaded(scene)), scene + " not loaded");
+	}
 }
