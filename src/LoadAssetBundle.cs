@@ -48,18 +48,19 @@ public class LoadAssetBundle : MonoBehaviour
 			Debug.LogError ("Scene " + sceneName + " could not be loaded");
 			yield break;
 		}
+		SocketIOController.instance.OnChangeScene (sceneName);
 		if (callback != null) {
 			callback ();
 		}
 	}
 
 	/// <summary>
-	/// Hands the prefab to the callback; for an unknown prefab it logs the error and runs
-	/// failCallback instead.
+	/// Hands a fresh copy of the prefab to the callback (callers parent, clone or destroy it); for
+	/// an unknown prefab it logs the error and runs failCallback instead.
 	/// </summary>
 	public static void LoadPrefab (string bundleName, string prefabName, UnityAction<GameObject> callback, UnityAction failCallback = null)
 	{
-		GameObject prefab = EngineLoop.GetPrefab (prefabName);
+		GameObject prefab = EngineLoop.CopyPrefab (prefabName);
 		if (prefab == null) {
 			Debug.LogError ("Prefab " + prefabName + " not found in bundle " + bundleName);
 			if (failCallback != null) {
