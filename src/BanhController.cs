@@ -57,11 +57,12 @@ public class BanhController : BaseAppController
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
     private void SendGoldRequest(params object[] param)
     {
-        // param[0] is the boxed long amount, param[1] the receiver's name.
+        // param[0] is the boxed long amount, param[1] the receiver's name. Same message as a
+        // deposit to the safe, which is a transfer to oneself (ItemSafeGold.OnClick).
         JObject json = new JObject();
-        json["evt"] = "13";
+        json["evt"] = "10";
         json["AG"] = (long)param[0];
-        json["NN"] = (string)param[1];
+        json["Name"] = (string)param[1];
         GameControl.instance.cubeia.sendService(json);
         PopupAndLoadingScript.instance.ShowLoading();
     }

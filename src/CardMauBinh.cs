@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -39,6 +40,7 @@ public class CardMauBinh : MonoBehaviour
 	public void SetActiveCard(bool isActive)
 	{
 		foreach (Card c in cards) c.SetVisible(isActive);
+		if (!isActive && player != null) player.SetTypeCard(string.Empty, Vector3.zero);
 	}
 
 	public void SetTouchCardHand(bool isTouch)
@@ -139,13 +141,33 @@ public class CardMauBinh : MonoBehaviour
 		if (player != null) player.SetTypeCard(result, new Vector3(0f, -150f, 0f), isMe);
 		MauBinhViewScript view = MauBinhViewScript.instance;
 		if (view == null || player == null) return;
-		if (isMe && !typeSapHam && !typeSapLang && data.HeSoChi != null)
-			for (int chi = 0; chi < 3; chi++)
-				view.SetScoreMauBinh(data.HeSoChi[chi], data.BonusChi != null ? data.BonusChi[chi] : 0, chi);
+		StartCoroutine(ShowResult(view, data, isMe, isMe && !typeSapHam && !typeSapLang && data.HeSoChi != null));
+	}
+
+	/// <summary>
+	/// Hand by hand, a second apart, the points on the own seat; then the shots; once they are done
+	/// the money, and the own seat hands the table on to the next game.
+	/// </summary>
+	IEnumerator ShowResult(MauBinhViewScript view, DataPlayer data, bool isMe, bool scores)
+	{
+		for (int chi = 0; chi < 3; chi++)
+		{
+			yield return new WaitForSeconds(1f);
+			if (scores) view.SetScoreMauBinh(data.HeSoChi[chi], data.BonusChi != null ? data.BonusChi[chi] : 0, chi);
+		}
 		if (data.IsDanhSapCaLang) view.DanhSapCaLang(player, null);
 		else
 			foreach (PlayerWinMauBinh win in data.playerWinMB)
 				view.ThuaSapHam(player, win.NamePlayer, null);
+		yield return null;
+		yield return new WaitUntil(() => view.IsWait != 1);
+		player.HienTienVaHieuUngKhiKetThucGame(data.tienBiTru);
+		player.SetTien(data.moneyChip);
+		player.money = data.moneyChip;
+		if (!isMe) yield break;
+		yield return new WaitForSeconds(2f);
+		view.SetScoreMauBinh(0, 0, 0, true);
+		view.SetActiveCardHand();
 	}
 
 	/// <summary>Lines the rows up for a seat: the own hand large in the middle, the others small.</summary>

@@ -195,7 +195,7 @@ public class HandStrength : MonoBehaviour {
 				return 7;
 			}else if (entityCard.winType == ETypeCardPoker.CU_LU) {
 				return 6;
-			}else if (entityThungSanh.winType == ETypeCardPoker.SANH || entityCard.winType == ETypeCardPoker.THUNG) {
+			}else if (entityThungSanh.winType == ETypeCardPoker.SANH || entityThungSanh.winType == ETypeCardPoker.THUNG) {
 				return 5;
 			}else if (entityCard.winType == ETypeCardPoker.XAM ) {
 				return 4;
@@ -397,10 +397,9 @@ public class HandStrength : MonoBehaviour {
 			arrs.Add (c);
 		}
 		Dictionary<int, List<CardHandStrengthEntity>> dup = GetDuplicateValue (arrs);
-		int numberDoi = 0, numberXam = 0;
-		// The count of ranks seen 2 and 3 times decides the type after the loop. Checks later in
-		// the method override earlier ones, so two pairs plus a triple becomes THU, and a four of
-		// a kind is overwritten whenever any pair or triple also exists.
+		int numberDoi = 0, numberXam = 0, numberTuQuy = 0;
+		// The count of ranks seen 2 and 3 times decides the type after the loop; four of a kind
+		// outranks them all.
 		foreach (KeyValuePair<int, List<CardHandStrengthEntity>> kvp in dup) {
 			// Every pair, triple and quad is added to arrWin, so CheckTrashHand can tell whether a
 			// hole card is part of the group.
@@ -415,21 +414,19 @@ public class HandStrength : MonoBehaviour {
 				numberXam++;
 			}
 			if (kvp.Value.Count == 4) {
-				entity.winType = ETypeCardPoker.TU_QUY;
+				numberTuQuy++;
 			}
 		}
-		if (numberDoi == 1) {
-			if (numberXam == 1) {
-				entity.winType = ETypeCardPoker.CU_LU;
-			}else {
-				entity.winType = ETypeCardPoker.DOI;
-			}
-		}
-		if (numberDoi >= 2) {
-			entity.winType = ETypeCardPoker.THU;
-		}
-		if (numberXam == 1 && numberDoi == 0) {
+		if (numberTuQuy > 0) {
+			entity.winType = ETypeCardPoker.TU_QUY;
+		} else if (numberXam >= 2 || (numberXam == 1 && numberDoi >= 1)) {
+			entity.winType = ETypeCardPoker.CU_LU;
+		} else if (numberXam == 1) {
 			entity.winType = ETypeCardPoker.XAM;
+		} else if (numberDoi >= 2) {
+			entity.winType = ETypeCardPoker.THU;
+		} else if (numberDoi == 1) {
+			entity.winType = ETypeCardPoker.DOI;
 		}
 		Debug.LogError ("check group ket qua:" + entity.winType);
 		return entity;

@@ -343,6 +343,10 @@ public class LiengController : BaseAppController
         {
             GameControl.instance.NumGames++;
             GameControl.instance.NumGamesXD = 0;
+            if (GameControl.instance.NumGames >= 2)
+            {
+                UpVipRequest();
+            }
         }
 
     }
@@ -575,7 +579,7 @@ public class LiengController : BaseAppController
             items[i].Money = long.Parse(jobj["AG"].ToString());
             items[i].Vip = int.Parse(jobj["V"].ToString());
         }
-        View.OnUpdateView("HandleInvite", items);
+        View.OnUpdateView("HandleInvite", new object[] { items });
     }
 
     void ChangeBetTable(JObject jobject)

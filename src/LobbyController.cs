@@ -731,7 +731,7 @@ public class LobbyController : BaseAppController
                 lListJackPotData[i].Vip = int.Parse(jarrayJackpot[i]["vip"].ToString());
                 lListJackPotData[i].DiamondType = int.Parse(jarrayJackpot[i]["diamondType"].ToString());
             }
-            View.OnUpdateView("ShowHistoryJackpot", lListJackPotData);
+            View.OnUpdateView("ShowHistoryJackpot", new object[] { lListJackPotData });
         }
         catch (Exception ex)
         {

@@ -520,7 +520,7 @@ public class MauBinhController : BaseAppController
             arrListPlayer[i].Vip = int.Parse(player["V"].ToString());
 
         }
-        this.View.OnUpdateView("HandleInvite", arrListPlayer);
+        this.View.OnUpdateView("HandleInvite", new object[] { arrListPlayer });
     }
     void VaoBanBinhThuong(JObject jobject){
         JObject jData = JObject.Parse (jobject ["data"].ToString ());

@@ -1571,7 +1571,35 @@ public class MauBinhViewScript :  BaseAppScript, IHasChanged
             });
         });
     }
+
+    /// <summary>
+    /// A player won the jackpot: the amount floats up from that seat.
+    /// </summary>
+    [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
+    void JackpotWin(params object[] param)
+    {
+        PlayersViewScriptMauBinh player = GetPlayerViewWithName((string)param[0]);
+        if (player != null)
+        {
+            player.HienTienBiTruHoacDuocCong((long)param[1]);
+        }
+    }
     #endregion
+
+    /// <summary>
+    /// The controller is reconnecting to leave: the leave is asked again a second later.
+    /// </summary>
+    [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
+    void WaitConnectToLeaveTable(params object[] param)
+    {
+        Invoke("RetryLeaveTable", 1f);
+    }
+
+    private void RetryLeaveTable()
+    {
+        Controller.OnHandleUIEvent("LeaveTableRequest");
+    }
+
     /// <summary>
     /// Switches the jackpot art, blinking lights and tick together; img_tick's state is later read
     /// as the on/off flag.

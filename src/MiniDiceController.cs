@@ -312,7 +312,7 @@ public class MiniDiceController : BaseAppController
             }
             // Only two values are passed here, unlike the four-value call on a normal join.
             View.OnUpdateView("SetInfoTable", M2, M);
-            View.OnUpdateView("HandleVaoBanDangDanh", listPlayer);
+            View.OnUpdateView("HandleVaoBanBinhThuong", listPlayer);
         }
         catch (System.Exception e)
         {
@@ -381,8 +381,20 @@ public class MiniDiceController : BaseAppController
         View.OnUpdateView("HandleSetDuaLamCai", id);
     }
 
+    /// <summary>
+    /// N is the bettor; M and Num are ';' lists of amounts and 1-based doors, e.g. "500;1000" and
+    /// "2;7" give doors 1 and 6 for the view.
+    /// </summary>
     private void DatCuaResponse(JObject serviceData)
     {
+        string name = serviceData["N"].ToString();
+        List<long> money = new List<long>();
+        List<int> doors = new List<int>();
+        foreach (string m in serviceData["M"].ToString().Split(';'))
+            if (m.Length > 0) money.Add(long.Parse(m));
+        foreach (string n in serviceData["Num"].ToString().Split(';'))
+            if (n.Length > 0) doors.Add(int.Parse(n) - 1);
+        View.OnUpdateView("HandleDatCuaCuoc", money.ToArray(), name, doors.ToArray(), false);
     }
 
     private void HuyCuaResponse(JObject serviceData)
@@ -394,7 +406,20 @@ public class MiniDiceController : BaseAppController
 
     private void KetThucGameResponse(JObject serviceData)
     {
+        // data holds each player's N, AG (new balance) and M (won or lost); result the three dice
+        // as "x;y;z".
         JArray historyArray = JArray.Parse(serviceData["data"].ToString());
+        List<DataPlayer> players = new List<DataPlayer>();
+        for (int i = 0; i < historyArray.Count; i++)
+        {
+            DataPlayer player = new DataPlayer();
+            player.displayName = historyArray[i]["N"].ToString();
+            player.moneyChip = long.Parse(historyArray[i]["AG"].ToString());
+            player.tienBiTru = long.Parse(historyArray[i]["M"].ToString());
+            players.Add(player);
+        }
+        string[] dices = serviceData["result"].ToString().Split(';');
+        View.OnUpdateView("HandleKetThucGame", players, dices[0], dices[1], dices[2]);
     }
 
     private void ChatTrongGame(JObject jobject)

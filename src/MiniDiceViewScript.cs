@@ -740,8 +740,8 @@ public class MiniDiceViewScript : BaseAppScript {
     long amt = (long) param[1];
     PlayersViewScript pl = GetPlayerViewWithName (name);
     if (pl != null) {
-      pl.SetTien (amt);
       pl.money += amt;
+      pl.SetTien (pl.money);
     }
   }
 

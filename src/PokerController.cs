@@ -537,7 +537,7 @@ public class PokerController : BaseAppController {
             arrayItem[i].Money = long.Parse (objData["AG"].ToString ());
             arrayItem[i].Vip = int.Parse (objData["V"].ToString ());
         }
-        View.OnUpdateView ("HandleInvite", arrayItem);
+        View.OnUpdateView ("HandleInvite", new object[] { arrayItem });
     }
 
     /// <summary>

@@ -1706,7 +1706,7 @@ public class PokerView : BaseAppScript
 				case 0:
 					break;
 				case 1:
-					btnAutoTheoUp.GetComponentInChildren<Text>().text = AppConfig.ClientConfig.Language.GetText("ingame_auto_up");
+					btnAutoTheoUp.GetComponentInChildren<Text>(true).text = AppConfig.ClientConfig.Language.GetText("ingame_auto_up");
 					break;
 				case 2:
 					tgGroup.SetAllTogglesOff();
@@ -1714,13 +1714,13 @@ public class PokerView : BaseAppScript
 					if (mucCuocHientai - plMe.GetComponent<PlayerPokerDisplay>().currAg > 0)
 					{
 						int themMucCuoc = mucCuocHientai - plMe.GetComponent<PlayerPokerDisplay>().currAg;
-						btnAutoTheo.GetComponentInChildren<Text>().text = AppConfig.ClientConfig.Language.GetText("ingame_auto_theo") + " $" + MoneyHelper.FormatMoneyNormal(themMucCuoc);
+						btnAutoTheo.GetComponentInChildren<Text>(true).text = AppConfig.ClientConfig.Language.GetText("ingame_auto_theo") + " $" + MoneyHelper.FormatMoneyNormal(themMucCuoc);
 					}
 
 					if (plMe.money < mucCuocHientai)
 					{
 						btnAutoTheo.SetActive(false);
-						btnAutoTheoTatCa.GetComponentInChildren<Text>().text = AppConfig.ClientConfig.Language.GetText("ingame_tat_tay");
+						btnAutoTheoTatCa.GetComponentInChildren<Text>(true).text = AppConfig.ClientConfig.Language.GetText("ingame_tat_tay");
 					}
 					break;
 				case 3:
@@ -1729,9 +1729,9 @@ public class PokerView : BaseAppScript
 			}
 			else
 			{
-				btnAutoTheoUp.GetComponentInChildren<Text>().text = AppConfig.ClientConfig.Language.GetText("ingame_theo_up");
-				btnAutoTheo.GetComponentInChildren<Text>().text = AppConfig.ClientConfig.Language.GetText("ingame_auto_theo");
-				btnAutoTheoTatCa.GetComponentInChildren<Text>().text = AppConfig.ClientConfig.Language.GetText("ingame_theo_tat");
+				btnAutoTheoUp.GetComponentInChildren<Text>(true).text = AppConfig.ClientConfig.Language.GetText("ingame_theo_up");
+				btnAutoTheo.GetComponentInChildren<Text>(true).text = AppConfig.ClientConfig.Language.GetText("ingame_auto_theo");
+				btnAutoTheoTatCa.GetComponentInChildren<Text>(true).text = AppConfig.ClientConfig.Language.GetText("ingame_theo_tat");
 			}
 		}
 	}

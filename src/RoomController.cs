@@ -129,8 +129,8 @@ public class RoomController : BaseAppController
             case "15":
                 break;
 
+            case "21":
             case "20":
-                // evt is already "20" in this branch, so isAdmin is always true here.
                 MailAdminOtherUser(serviceData, evt.Equals("20"));
                 PopupAndLoadingScript.instance.HideLoading();
                 Debug.LogError("1.=========================");

@@ -661,7 +661,7 @@ public class SamController : BaseAppController
             array[i].Money = long.Parse(jobject2["AG"].ToString());
             array[i].Vip = int.Parse(jobject2["V"].ToString());
         }
-        View.OnUpdateView("HandleInvite", array);
+        View.OnUpdateView("HandleInvite", new object[] { array });
     }
 
     private void UpVip(JObject jobject)

@@ -945,6 +945,7 @@ public class SamView : BaseAppScript
             if (player != null)
             {
                 player.HienTienVaHieuUngKhiKetThucGame(players[i].tienBiTru);
+                player.money = players[i].moneyChip;
                 player.SetTien(players[i].moneyChip);
                 player.SetTurn(false, 20f);
                 player.HideActionSam();
@@ -1236,6 +1237,11 @@ public class SamView : BaseAppScript
         }
         Controller.OnHandleUIEvent("DanhBaiRequest", ListBaiDanhs);
         SoundControl.instance.PlaySound("click");
+    }
+
+    public void ClickInvite()
+    {
+        Controller.OnHandleUIEvent("InviteRequest");
     }
 
     public void ClickBaoSam() 

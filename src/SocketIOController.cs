@@ -41,6 +41,15 @@ public class SocketIOController : MonoBehaviour
     private void OnEventIO(object data)
     {
         Debug.LogError("1.============OnEventIO:   " + data.ToString());
+        events.Enqueue(data.ToString());
+    }
+
+    // Socket events arrive on the socket's thread; the news and notices they carry are shown on the main thread.
+    readonly System.Collections.Concurrent.ConcurrentQueue<string> events = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+    private void Update()
+    {
+        while (events.TryDequeue(out string data)) HandleNoti(data);
     }
 
     private void OnErrorIO(object data)

@@ -564,7 +564,7 @@ public class TLMNController : BaseAppController
             datas[i].Vip = int.Parse(tempData["V"].ToString());
 
         }
-        View.OnUpdateView("HandleInvite", datas);
+        View.OnUpdateView("HandleInvite", new object[] { datas });
     }
 
     void UpVip(JObject jobject)

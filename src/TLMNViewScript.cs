@@ -931,6 +931,7 @@ public class TLMNViewScript : BaseAppScript
             if (pl != null)
             {
                 pl.HienTienVaHieuUngKhiKetThucGame(listPlayer[i].tienBiTru);
+                pl.money = listPlayer[i].moneyChip;
                 pl.SetTien(listPlayer[i].moneyChip);
                 pl.SetTurn(false, 20);
 

@@ -752,7 +752,7 @@ public class TaLaController : BaseAppController
                 invites[i].Vip = int.Parse(item["V"].ToString());
             }
 
-            View.OnUpdateView("HandleInvite", invites);
+            View.OnUpdateView("HandleInvite", new object[] { invites });
         }
     }
 

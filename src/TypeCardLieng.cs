@@ -22,7 +22,6 @@ public class TypeCardLieng : MonoBehaviour
         int c3 = GetValue(arr[2]);
         // A first card of id 0 short-circuits to the plain win text before any rank test.
         if (c1 == 0) return ClientConfig.Language.GetText("lieng_win");
-        if (c1 > 10 && c2 > 10 && c3 > 10) return ClientConfig.Language.GetText("lieng_di");
         if (c1 == c2 && c2 == c3) return ClientConfig.Language.GetText("lieng_sap");
         int[] arraySort = new int[] { c1, c2, c3 };
         Array.Sort(arraySort);
@@ -41,6 +40,7 @@ public class TypeCardLieng : MonoBehaviour
                 return ClientConfig.Language.GetText("lieng_lieng");
             }
         }
+        if (c1 > 10 && c2 > 10 && c3 > 10) return ClientConfig.Language.GetText("lieng_di");
         // Ranks above 10 count as zero in the point total, e.g. 13, 5, 9 gives (0 + 5 + 9) % 10 =
         // 4.
         if (c1 > 10) c1 = 0;

@@ -51,6 +51,7 @@ public class VuaBaiViewScript : BaseAppScript {
     protected override void InitGameScriptInStart()
     {
         base.InitGameScriptInStart();
+        InitVuabai();
     }
 
     void OnDisable()

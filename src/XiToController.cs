@@ -366,6 +366,10 @@ public class XiToController : BaseAppController
         {
             GameControl.instance.NumGames++;
             GameControl.instance.NumGamesXD = 0;
+            if (GameControl.instance.NumGames >= 2)
+            {
+                UpVipRequest();
+            }
         }
     }
 

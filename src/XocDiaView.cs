@@ -888,11 +888,10 @@ public class XocDiaView : BaseAppScript
         isPlaying = false;
         Invoke("ResetBat", 5f);
 
-        // Only for users at level 0 or below: the shared game count moves into NumGamesXD plus
-        // one, and from 5 on a VIP upgrade is requested every time.
+        // Only for users at level 0 or below: Xóc Đĩa rounds are counted (the other games' count
+        // restarts), and from 5 on a VIP upgrade is requested every time.
         if (AppConfig.ClientConfig.UserInfo.LEVEL <= 0)
         {
-            GameControl.instance.NumGamesXD = GameControl.instance.NumGames;
             GameControl.instance.NumGames = 0;
             GameControl.instance.NumGamesXD += 1;
             if (GameControl.instance.NumGamesXD >= 5)

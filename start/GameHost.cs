@@ -26,32 +26,34 @@ public class GameHost
 		{ "lobby", new[] { typeof(LobbyViewScript) } },
 		{ "room", new[] { typeof(RoomViewScripts) } },
 		{ "register", new[] { typeof(RegisterViewScript) } },
-		{ "setting", new[] { typeof(SettingViewScript) } },
-		{ "select_type_play", new[] { typeof(PanelSelectTypePlay) } },
+		{ "setting", new[] { typeof(UIPopUp), typeof(SettingViewScript) } },
+		{ "select_type_play", new[] { typeof(UIPopUp), typeof(PanelSelectTypePlay) } },
 		{ "gopy", new[] { typeof(GopYViewScript) } },
 		{ "info_player", new[] { typeof(InfoPlayerViewScript) } },
 		{ "banh", new[] { typeof(BanhViewScript) } },
-		{ "invite_friend", new[] { typeof(InviteFriendViewScript) } },
+		{ "invite_friend", new[] { typeof(UIPopUp), typeof(InviteFriendViewScript) } },
 		{ "vuabai", new[] { typeof(VuaBaiViewScript) } },
 		{ "caothu", new[] { typeof(CaoThuViewScript) } },
 		{ "dothu", new[] { typeof(DoThuViewScript) } },
 		{ "poaymoenoto", new[] { typeof(PoaymoenotoViewScript) } },
-		{ "create_table", new[] { typeof(CreateTableViewScript) } },
-		{ "read_mail", new[] { typeof(ReadMailViewScript) } },
+		{ "create_table", new[] { typeof(UIPopUp), typeof(CreateTableViewScript) } },
+		{ "read_mail", new[] { typeof(UIPopUp), typeof(ReadMailViewScript) } },
 		{ "history_hu", new[] { typeof(HistoryHuViewScript) } },
-		{ "change_bet", new[] { typeof(PanelChangeBetViewScript) } },
+		{ "change_bet", new[] { typeof(UIPopUp), typeof(PanelChangeBetViewScript) } },
 		{ "hu_help", new[] { typeof(PanelHelpHu) } },
 		{ "rule_help", new Type[0] },
 		{ "noti_news", new[] { typeof(NotiNewsViewScript) } },
-		{ "tlmn", new[] { typeof(TLMNViewScript) } },
-		{ "sam", new[] { typeof(SamView) } },
-		{ "tala", new[] { typeof(TaLaView) } },
+		{ "tlmn", new[] { typeof(TLMNViewScript), typeof(View.HighLightViewScript) } },
+		{ "sam", new[] { typeof(SamView), typeof(View.HighLightViewScript) } },
+		{ "tala", new[] { typeof(TaLaView), typeof(View.HighLightViewScript) } },
 		{ "maubinh", new[] { typeof(MauBinhViewScript) } },
-		{ "poker", new[] { typeof(PokerView) } },
-		{ "lieng", new[] { typeof(LiengView) } },
-		{ "xito", new[] { typeof(XiToView) } },
+		{ "poker", new[] { typeof(PokerView), typeof(BetChipInTable), typeof(View.HighLightViewScript) } },
+		{ "lieng", new[] { typeof(LiengView), typeof(BetChipInTable), typeof(View.HighLightViewScript) } },
+		{ "xito", new[] { typeof(XiToView), typeof(BetChipInTable), typeof(View.HighLightViewScript) } },
 		{ "xocdia", new[] { typeof(XocDiaView) } },
 		{ "mini_dice", new[] { typeof(MiniDiceViewScript) } },
+		{ "chat", new[] { typeof(ChatViewScript), typeof(ScrollRect), typeof(HistoryMessage) } },
+		{ "mail", new[] { typeof(MailViewScript) } },
 	};
 
 	/// <summary>Prefab name (AppConfig.PrefabsName) -> the scripts its root object holds.</summary>
@@ -62,26 +64,67 @@ public class GameHost
 		{ "Player", new[] { typeof(PlayersViewScript) } },
 		{ "PlayerMauBinh", new[] { typeof(PlayersViewScriptMauBinh) } },
 		{ "PlayerTaLa", new[] { typeof(PlayerViewTaLa) } },
-		{ "PlayerPoker", new[] { typeof(PlayerPokerDisplay) } },
-		{ "ItemReceiveGold", new[] { typeof(ItemReceiveGold) } },
+		{ "PlayerPoker", new[] { typeof(PlayersViewScript), typeof(PlayerPokerDisplay), typeof(ArrayChip) } },
+		{ "ItemReceiveGold", new[] { typeof(ItemReceiveGold), typeof(UIButton) } },
 		{ "ItemAvata", new[] { typeof(ItemAvata) } },
-		{ "ItemDoThu", new[] { typeof(ItemDoThu) } },
-		{ "ItemValueGold", new[] { typeof(ItemValueGold) } },
+		{ "ItemDoThu", new[] { typeof(ItemDoThu), typeof(UIButton) } },
+		{ "ItemValueGold", new[] { typeof(ItemValueGold), typeof(UIButton) } },
+		{ "Item_Gt_hu", new[] { typeof(ItemHelpHuUI) } },
 		{ "ItemSafeGold", new[] { typeof(ItemSafeGold) } },
 		{ "ItemRank", new[] { typeof(ItemRankUI) } },
 		{ "ItemMail", new[] { typeof(ItemMailUI) } },
 		{ "ItemInvite", new[] { typeof(ItemInviteUI) } },
 		{ "ItemJackpot", new[] { typeof(ItemHistoryJackpotUI) } },
-		{ "ItemNapThe", new[] { typeof(ItemTheNap) } },
+		{ "ItemNapThe", new[] { typeof(ItemTheNap), typeof(UIButton) } },
 		{ "ChipPoker", new[] { typeof(ChipPoker) } },
+		{ "card", new[] { typeof(Card) } },
+		{ "btnAutoTheo", new[] { typeof(Toggle), typeof(Text) } },
+		{ "btnAutoTheoUp", new[] { typeof(Toggle), typeof(Text) } },
+		{ "btnAutoTheoTatCa", new[] { typeof(Toggle), typeof(Text) } },
 		{ "Img_Lich_Su", new[] { typeof(ItemHistoryMiniDice) } },
+		{ "Item_Lich_Su_XD", new[] { typeof(ItemHistoryXocDia) } },
+		{ "Image_LichSu_XocDia", new[] { typeof(Image) } },
+		{ "Text_LichSu_MiniDice", new[] { typeof(Text) } },
+		{ "Chip", new[] { typeof(IconChip) } },
+		{ "objMucCuocs", new[] { typeof(UIButton), typeof(IconChip) } },
+		{ "objCuaCuoc", new[] { typeof(Button), typeof(BetDoorParts) } },
+		{ "messageobj", new[] { typeof(ChatHistoryEntity) } },
+		{ "winnerMessObj", new[] { typeof(MessWinEntity) } },
+		{ "Beer", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "Boom", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "Tomato", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "Handshake", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "Flower", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "Kiss", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "Water", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "obj_sap_ham", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "obj_sap_lang", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "BulletTank", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+		{ "Rocket", new[] { typeof(Spine.Unity.SkeletonGraphic) } },
+	};
+
+	/// <summary>"Type.field" -> length of a serialized array of objects, where a scene holds more than the default.</summary>
+	public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>
+	{
+		{ "PokerView.tf_pos_player", 9 }, { "PokerView.tf_pos_arraychip", 9 }, { "PokerView.moneyBetTexts", 5 },
+		{ "LiengView.tf_pos_player", 9 }, { "LiengView.tf_pos_arraychip", 9 }, { "LiengView.moneyBetTexts", 5 },
+		{ "XiToView.tf_pos_player", 5 }, { "XiToView.tf_pos_arraychip", 5 }, { "XiToView.moneyBetTexts", 5 },
+		{ "XocDiaView.objCuaCuoc", 6 }, { "XocDiaView.txt_money_dat_cuoc", 6 }, { "XocDiaView.objMucCuocs", 4 },
+		{ "XocDiaView.skeletonAnimations", 3 }, { "XocDiaView.chanleImgs", 4 }, { "XocDiaView.tf_pos_player", 9 },
+		{ "MiniDiceViewScript.objCuaCuoc", 8 }, { "MiniDiceViewScript.txt_money_dat_cuoc", 8 }, { "MiniDiceViewScript.objMucCuocs", 4 },
+		{ "MiniDiceViewScript.skeletonAnimations", 3 }, { "MiniDiceViewScript.tf_pos_player", 9 },
+		{ "TLMNViewScript.tf_pos_player", 4 }, { "SamView.tf_pos_player", 5 },
+		{ "TaLaView.tf_pos_player", 4 }, { "MauBinhViewScript.tf_pos_player", 4 },
+		{ "MauBinhViewScript.txt_typecards", 3 }, { "MauBinhViewScript.txt_score_chi", 3 },
+		{ "CaoThuViewScript.tg_tab", 5 }, { "VuaBaiViewScript.tg_tab", 5 },
+		{ "XocAoLoi.img_dices", 3 }, { "ItemHistoryMiniDice.img_dices", 3 }, { "ItemHistoryXocDia.img_quan", 4 },
 	};
 
 	/// <summary>Scripts of the first scene, the one Unity plays first.</summary>
 	public static readonly Type[] FirstScene =
 	{
 		typeof(GameControl), typeof(SocketIOController), typeof(PopupAndLoadingScript),
-		typeof(LoadAssetBundle), typeof(SoundControl),
+		typeof(LoadAssetBundle), typeof(SoundControl), typeof(CompleteProject.MuaHang),
 	};
 
 	public JObject Settings;
@@ -117,6 +160,8 @@ public class GameHost
 		foreach (var p in Prefabs)
 			EngineLoop.PrefabTable[p.Key] = AddScripts(p.Value);
 		EngineLoop.SceneTable["main"] = AddScripts(FirstScene);
+		foreach (var a in ArrayLengths)
+			EngineLoop.ArrayLengths[a.Key] = a.Value;
 		SceneManager.LoadScene("main");
 		LoadAssetBundle.LoadScene("login", "login", null, 0.01f);
 	}
@@ -190,7 +235,7 @@ public class GameHost
 	///   tap Type.Method [args]    call a public method of a loaded script
 	///   type Type.field text      type into an InputField field
 	///   toggle Type.field on|off  switch a Toggle field
-	///   press Type.field          click a Button field
+	///   press Type.field [i]      click a Button/UIButton field (or item i of an array of them)
 	///   screen                    the active objects of the loaded scenes with their texts
 	/// </summary>
 	public string Do(string line)
@@ -214,7 +259,10 @@ public class GameHost
 				((Toggle)Field(c, target[1])).isOn = rest == "on";
 				return "ok";
 			case "press":
-				((Button)Field(c, target[1])).onClick.Invoke();
+				object o = Field(c, target[1]);
+				if (rest.Length > 0) o = ((System.Collections.IList)o)[int.Parse(rest)];
+				GameObject g = o as GameObject ?? ((Component)o).gameObject;
+				if (g.GetComponent<Button>() is Button b) b.onClick.Invoke(); else g.GetComponent<UIButton>().OnClick();
 				return "ok";
 		}
 		return "? " + line;

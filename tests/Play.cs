@@ -17,7 +17,8 @@ public sealed class Play : IDisposable
 	public readonly GameHost Host;
 	public GameServerStandIn Server => server;
 
-	public Play()
+	/// <summary>configFile: the start's config URL setting, a file the stand-in serves.</summary>
+	public Play(string configFile = "config_links.json")
 	{
 		if (server == null)
 		{
@@ -29,7 +30,7 @@ public sealed class Play : IDisposable
 		string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(new JObject
 		{
-			["configUrl"] = "http://127.0.0.1:8080/config_links.json",
+			["configUrl"] = "http://127.0.0.1:8080/" + configFile,
 			["trackingUrl"] = "http://127.0.0.1:3000/clientsiam",
 			["dataPath"] = data,
 		});
@@ -112,7 +113,7 @@ public sealed class Play : IDisposable
 	public void Game(object data) => Send(new { type = "GameTransportPacket", gamedata = data });
 
 	/// <summary>Start-up config loaded, then log in with an account and reach the lobby.</summary>
-	public void LogIn(string user = "tester1", long money = 500000)
+	public void LogIn(string user = "tester1", long money = 500000, int vip = 1, int mails = 0)
 	{
 		Assert.True(Until(() => GameControl.instance.isLoadedConfig), "config not loaded");
 		Do("type LoginViewScript.ip_user " + user);
@@ -121,7 +122,7 @@ public sealed class Play : IDisposable
 		Expect(p => (string)p["type"] == "LoginRequestPacket");
 		Send(new { type = "LoginResponsePacket", status = "OK", pid = 12, code = 0, message = "" });
 		Assert.Equal("selectG", ExpectEvt("selectG")["evt"].ToString());
-		Service(new { evt = "0", data = new { Userid = 12, Username = user, AG = money, LQ = 0, VIP = 1, MVip = 10, A = "3", NM = 0, MT = 0, Tinyurl = "" } });
+		Service(new { evt = "0", data = new { Userid = 12, Username = user, AG = money, LQ = 0, VIP = vip, MVip = 10, A = "3", NM = mails, MT = 0, Tinyurl = "" } });
 		Assert.True(Until(() => Loaded("lobby")), "lobby not loaded");
 	}
 

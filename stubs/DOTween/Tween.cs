@@ -52,7 +52,7 @@ namespace DG.Tweening
 
 		internal override void Apply(float loopTime, int loop)
 		{
-			if (target is UnityEngine.Object o && o == null) { dead = true; return; }
+			if (target == null || target is UnityEngine.Object o && o == null) { dead = true; return; }
 			if (set == null) set = begin();
 			set(duration > 0 ? loopTime / duration : 1f);
 		}

@@ -68,12 +68,21 @@ namespace UnityEngine
 						IList items = ft.IsArray ? Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(ft);
 						for (int i = 0; i < n; i++)
 						{
-							object item = Make(et, f.Name + "[" + i + "]", c, depth, root, false);
+							object item = PrefabTable.ContainsKey(f.Name) && !prefabsBuilding.Contains(f.Name) ? PrefabItem(et, f.Name + "[" + i + "]", f.Name, c) : Make(et, f.Name + "[" + i + "]", c, depth, root, false);
 							if (ft.IsArray) items[i] = item; else items.Add(item);
 						}
 						f.SetValue(c, items);
 					}
 				}
+		}
+
+		/// <summary>An element of a serialized array named like a prefab: a copy of that prefab under the owner.</summary>
+		static object PrefabItem(Type type, string name, string prefab, Component owner)
+		{
+			GameObject copy = CopyPrefab(prefab);
+			copy.name = name;
+			Reparent(copy.transform, owner.transform);
+			return type == typeof(GameObject) ? copy : copy.GetComponent(type);
 		}
 
 		/// <summary>The value for a null serialized reference: a placeholder asset, a prefab of that name, a script already in the tree, or a new child.</summary>

@@ -205,13 +205,13 @@ namespace UnityEngine
 
 		internal static void Reparent(Transform t, Transform newParent)
 		{
-			bool wasActive = t.go.activeInHierarchy;
+			bool wasActive = t.go.activeInHierarchy, wasIn = InScene(t.go);
 			SceneData scene = SceneOf(t.go);
 			if (t.parentT is null) roots.Remove(t.go); else t.parentT.children.Remove(t);
 			t.parentT = newParent;
 			if (newParent is null) { t.go.sceneData = scene; roots.Add(t.go); }
 			else { newParent.children.Add(t); t.go.sceneData = null; }
-			if (wasActive != t.go.activeInHierarchy) Refresh(t.go);
+			if (wasActive != t.go.activeInHierarchy || wasIn != InScene(t.go)) Refresh(t.go);
 		}
 
 		internal static void DontDestroyOnLoad(Object obj)
@@ -416,6 +416,17 @@ namespace UnityEngine
 			if (prefabs.TryGetValue(name, out GameObject p) && !p.destroyed) return p;
 			if (!PrefabTable.TryGetValue(name, out Action<GameObject> build)) return null;
 			return prefabs[name] = Build(name, templateScene, build);
+		}
+
+		/// <summary>A fresh copy of the prefab, itself out of any scene until it is parented into one (as an asset bundle load gives); null if unknown.</summary>
+		public static GameObject CopyPrefab(string name)
+		{
+			GameObject p = GetPrefab(name);
+			if (p is null) return null;
+			SceneData prev = buildScene;
+			buildScene = templateScene;
+			try { GameObject copy = (GameObject)Instantiate(p, null, false); copy.name = p.name; return copy; }
+			finally { buildScene = prev; }
 		}
 	}
 }
