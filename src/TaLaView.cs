@@ -610,7 +610,7 @@ public class TaLaView : BaseAppScript, IHasChanged
                         {
                             popup_habai.ShowDialog();
                             SetActiveButton(false, false, false, false, false, true, false, false);
-                            StartCoroutine(AutoHaBaiKhiKhongChon());
+                            coAutoHaBai = StartCoroutine(AutoHaBaiKhiKhongChon());
                         }
                             
                     }
@@ -623,6 +623,7 @@ public class TaLaView : BaseAppScript, IHasChanged
         SetNumCardLoc(cayConLaiTrongLoc);
     }
 
+    private Coroutine coAutoHaBai;
     private IEnumerator AutoHaBaiKhiKhongChon()
     {
         // If the player has not chosen within 10 seconds, the popup closes, the auto toggle is
@@ -722,10 +723,8 @@ public class TaLaView : BaseAppScript, IHasChanged
                 SetActiveButton (false, false, true, false, false, true, false, true);
 
 
-			// StopCoroutine is handed a new enumerator here, not the one that StartCoroutine
-			// started. The popup is also closed explicitly, so the lay-down flow does not depend
-			// on that call.
-			StopCoroutine (AutoHaBaiKhiKhongChon ());
+			// The automatic lay-down is stopped and the popup closed: the player has laid down.
+			if (coAutoHaBai != null) StopCoroutine (coAutoHaBai);
 			popup_habai.HideDialog ();
 		}
 	}
@@ -811,7 +810,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			}
 		}
 		card_show_mb.SetVisible(false);
-        StopCoroutine(AutoHaBaiKhiKhongChon());
+        if (coAutoHaBai != null) StopCoroutine(coAutoHaBai);
         popup_habai.HideDialog();
         StartCoroutine(IEKetThucGame(listPlayers, chkU));
 	}

@@ -127,8 +127,12 @@ public class TaLaMauBinhTests
 		Assert.Equal("[[21,34,47],[4,5,6]]", play.ExpectEvt("hc")["Arr"].ToString(Newtonsoft.Json.Formatting.None));
 		play.Game(new { evt = "hc", N = "tester1", Arr = new[] { 4, 5, 6, 21, 34, 47 } });
 		Until(play, () => Hand().Length == 4 && Ids(TaLa("tester1").ArrayCardPhom[1]).SequenceEqual(new[] { 4, 5, 6 }));
-		// The lay-down timer started at the draw still runs out and asks for the automatic lay-down.
-		play.ExpectEvt("autod");
+		// Laid down by hand: the lay-down timer is stopped; with the auto toggle on, the server plays.
+		play.Run(11);
+		Assert.DoesNotContain(play.Server.Received.ToArray(), l => l.Contains("\"autod\""));
+		play.Do("toggle TaLaView.tg_ha_bai_td on");
+		play.Do("tap TaLaView.ClickHaBaiTuDong");
+		Assert.Equal("autod", play.ExpectEvt("autod")["evt"].ToString());
 		Tap(36);
 		play.Do("tap TaLaView.ClickGuiBaiTuDong");
 		Assert.Equal(36, (int)play.ExpectEvt("gc1")["Arr"][0]);
