@@ -17,9 +17,14 @@ public class Utils
 		return avatar_build + avatarId + ".png";
 	}
 
+	/// <summary>
+	/// Host of the Facebook pictures (as ImageUtilities builds them); the start may point it elsewhere.
+	/// </summary>
+	public static string fb_avatar_build = "http://graph.facebook.com/";
+
 	public static string buildFBAvatar (string facebookId)
 	{
-		return string.Format ("http://graph.facebook.com/{0}/picture?width=200&height=200", facebookId);
+		return string.Format ("{0}{1}/picture?width=200&height=200", fb_avatar_build, facebookId);
 	}
 
 	/// <summary>

@@ -153,6 +153,7 @@ public class GameHost
 		EngineLoop.Reset();
 		AppConfig.LinkFixed.URL_CONFIG = Setting("configUrl", AppConfig.LinkFixed.URL_CONFIG);
 		AppConfig.LinkFixed.URL_TRACKING = Setting("trackingUrl", AppConfig.LinkFixed.URL_TRACKING);
+		Utils.fb_avatar_build = Setting("facebookPictureUrl", Utils.fb_avatar_build);
 		EngineLoop.SceneTable.Clear();
 		EngineLoop.PrefabTable.Clear();
 		foreach (var s in Scenes)

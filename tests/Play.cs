@@ -32,6 +32,7 @@ public sealed class Play : IDisposable
 		{
 			["configUrl"] = "http://127.0.0.1:8080/" + configFile,
 			["trackingUrl"] = "http://127.0.0.1:3000/clientsiam",
+			["facebookPictureUrl"] = "http://127.0.0.1:8080/fb/",
 			["dataPath"] = data,
 		});
 		Host.Boot();
