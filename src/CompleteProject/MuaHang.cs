@@ -26,6 +26,7 @@ namespace CompleteProject
 		private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
 
 		private string currentId;
+		private float timeBuy;
 		private  bool isMua = false;
 
 		void Start ()
@@ -62,6 +63,7 @@ namespace CompleteProject
             // Stored before the checks so ProcessPurchase can compare against the last requested
             // id even if this request never starts.
             currentId = productId;
+            timeBuy = Time.realtimeSinceStartup;
 			if (IsInitialized ()) {
 				Product product = m_StoreController.products.WithID (currentId);
 				if (product != null && product.availableToPurchase) {
@@ -125,6 +127,7 @@ namespace CompleteProject
                 jsonObj["evt"] = "iap_ios";
                 jsonObj["receipt_encoded64"] = recepit;
                 GameControl.instance.cubeia.sendService(jsonObj);
+                SocketIOController.instance.OnPayMentSuccessEvent(Time.realtimeSinceStartup - timeBuy, "iap", 1);
             }
             else
             {
