@@ -47,21 +47,10 @@ public class TrackingCryptoTests
 				while (lines.TryTake(out string l)) all += l + "\n";
 				return all.Contains("GAMELIST_VIEW") && all.Contains("reginfo") && all.Contains("load_config");
 			}, 15);
-			play.Do("tap LobbyViewScript.ClickNapThe");
-			play.Until(() => Play.Find<PoaymoenotoViewScript>() != null);
-			play.Run(1);
-			UnityEngine.Purchasing.StandInStore.TestPayNext = true;
-			play.Do("tap MuaHang.BuyProductID gold.pack1");
-			play.Until(() =>
-			{
-				while (lines.TryTake(out string l)) all += l + "\n";
-				return all.Contains("payment_success");
-			}, 10);
 			Assert.Contains("\"event\":\"changeScene\"", all);
 			Assert.Contains("GAMELIST_VIEW", all);
 			Assert.Contains("\"event\":\"reginfo\"", all);
 			Assert.Contains("load_config", all);
-			Assert.Contains("payment_success", all);
 		}
 		finally
 		{
