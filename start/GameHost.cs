@@ -204,9 +204,9 @@ public class GameHost
 	/// <summary>The live component of this type name in the loaded scenes, if any.</summary>
 	public static Component Find(string typeName)
 	{
-		foreach (var go in AllObjects())
-			foreach (var c in go.GetComponents<Component>())
-				if (c != null && c.GetType().Name == typeName && go.activeInHierarchy)
+		foreach (var root in EngineLoop.RootObjects())
+			foreach (var c in root.GetComponentsInChildren<Component>())
+				if (c.GetType().Name == typeName)
 					return c;
 		return null;
 	}
@@ -214,21 +214,6 @@ public class GameHost
 	public static T Find<T>() where T : Component
 	{
 		return Find(typeof(T).Name) as T;
-	}
-
-	static IEnumerable<GameObject> AllObjects()
-	{
-		foreach (var root in EngineLoop.RootObjects())
-			foreach (var go in Walk(root))
-				yield return go;
-	}
-
-	static IEnumerable<GameObject> Walk(GameObject go)
-	{
-		yield return go;
-		for (int i = 0; i < go.transform.childCount; i++)
-			foreach (var c in Walk(go.transform.GetChild(i).gameObject))
-				yield return c;
 	}
 
 	/// <summary>
