@@ -70,7 +70,7 @@ public class GameHost
 		{ "ItemDoThu", new[] { typeof(ItemDoThu), typeof(UIButton) } },
 		{ "ItemValueGold", new[] { typeof(ItemValueGold), typeof(UIButton) } },
 		{ "Item_Gt_hu", new[] { typeof(ItemHelpHuUI) } },
-		{ "ItemSafeGold", new[] { typeof(ItemSafeGold) } },
+		{ "ItemSafeGold", new[] { typeof(ItemSafeGold), typeof(UIButton) } },
 		{ "ItemRank", new[] { typeof(ItemRankUI) } },
 		{ "ItemMail", new[] { typeof(ItemMailUI) } },
 		{ "ItemInvite", new[] { typeof(ItemInviteUI) } },
@@ -120,6 +120,47 @@ public class GameHost
 		{ "XocAoLoi.img_dices", 3 }, { "ItemHistoryMiniDice.img_dices", 3 }, { "ItemHistoryXocDia.img_quan", 4 },
 	};
 
+	/// <summary>Scene or prefab name -> what its editor wiring sets once its references are filled.</summary>
+	public static readonly Dictionary<string, Action<GameObject>> Wiring = new Dictionary<string, Action<GameObject>>
+	{
+		{ "poker", root => OnSlide(root.GetComponent<PokerView>(), "betSlider", v => v.UpdateTextSlider()) },
+		{ "lieng", root => OnSlide(root.GetComponent<LiengView>(), "betSlider", v => v.UpdateTextSlider()) },
+		{ "xito", root => OnSlide(root.GetComponent<XiToView>(), "betSlider", v => v.UpdateTextSlider()) },
+		{ "caothu", root => Tabs(root, "tg_tab", root.GetComponent<CaoThuViewScript>()) },
+		{ "vuabai", root => Tabs(root, "tg_tab", root.GetComponent<VuaBaiViewScript>()) },
+		{ "banh", root =>
+			{
+				PanelRut rut = root.GetComponentInChildren<PanelRut>(true);
+				rut.gameObject.AddComponent<UIPopUp>();
+				OnSlide(rut, "slider", r => r.OnValueChangeSlider());
+			} },
+		{ "PlayerPoker", root => root.GetComponent<ArrayChip>().chipPre = EngineLoop.GetPrefab("ChipPoker") },
+		{ "ItemSafeGold", root => root.GetComponent<UIButton>()._onClick.AddPersistentListener(root.GetComponent<ItemSafeGold>().OnClick) },
+	};
+
+	/// <summary>Emotion prefabs e1..eN that a seat plays when a player sends "*eN".</summary>
+	const int Emotions = 30;
+
+	static GameHost()
+	{
+		for (int i = 1; i <= Emotions; i++)
+			Prefabs["e" + i] = new[] { typeof(Spine.Unity.SkeletonGraphic) };
+	}
+
+	static void OnSlide<T>(T view, string slider, Action<T> call) where T : Component
+	{
+		((Slider)Field(view, slider)).onValueChanged.AddListener(_ => call(view));
+	}
+
+	/// <summary>Tabs of one group, the first one on.</summary>
+	static void Tabs(GameObject root, string field, Component view)
+	{
+		var group = root.AddComponent<ToggleGroup>();
+		Toggle[] tabs = (Toggle[])Field(view, field);
+		foreach (Toggle t in tabs) t.group = group;
+		tabs[0].isOn = true;
+	}
+
 	/// <summary>Scripts of the first scene, the one Unity plays first.</summary>
 	public static readonly Type[] FirstScene =
 	{
@@ -156,11 +197,14 @@ public class GameHost
 		Utils.fb_avatar_build = Setting("facebookPictureUrl", Utils.fb_avatar_build);
 		EngineLoop.SceneTable.Clear();
 		EngineLoop.PrefabTable.Clear();
+		EngineLoop.WireTable.Clear();
 		foreach (var s in Scenes)
 			EngineLoop.SceneTable[s.Key] = AddScripts(s.Value);
 		foreach (var p in Prefabs)
 			EngineLoop.PrefabTable[p.Key] = AddScripts(p.Value);
 		EngineLoop.SceneTable["main"] = AddScripts(FirstScene);
+		foreach (var w in Wiring)
+			EngineLoop.WireTable[w.Key] = w.Value;
 		foreach (var a in ArrayLengths)
 			EngineLoop.ArrayLengths[a.Key] = a.Value;
 		SceneManager.LoadScene("main");

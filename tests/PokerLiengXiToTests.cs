@@ -24,6 +24,9 @@ public class PokerLiengXiToTests
 	void Bet(string n, string next, int ag, int total, params string[] shown) => G(new { evt = "bm", N = n, NN = next, AG = ag, TotalAG = total }, shown);
 	void Fold(string n, string next, params string[] shown) => G(new { evt = "bd", N = n, NN = next, AG = 0, TotalAG = 0 }, shown);
 
+	/// <summary>Chips of the pot have reached this player's seat.</summary>
+	static bool ChipsAt(string name) => EngineLoop.RootObjects().SelectMany(r => r.GetComponentsInChildren<PlayersViewScript>()).First(p => p.GetNamePlayer() == name).GetComponentInChildren<ChipPoker>() != null;
+
 	void Tap(string view, string method, string evt) { play.Do("tap " + view + "." + method); play.ExpectEvt(evt); }
 
 	/// <summary>Logs in at VIP 0 and joins table 7 while bob and carol play; the hand ends.</summary>
@@ -49,6 +52,7 @@ public class PokerLiengXiToTests
 	{
 		play.Do("tap " + view + ".ClickTo");
 		for (int i = 0; i < taps; i++) play.Do("tap " + view + ".ClickAddBetBtn");
+		Assert.Contains("\"$ " + m + "\"", play.Screen);
 		play.Do("tap " + view + ".ClickXacNhan");
 		Assert.Equal(m, (int)play.ExpectEvt("bm")["M"]);
 	}
@@ -100,6 +104,7 @@ public class PokerLiengXiToTests
 		Tap("PokerView", "ClickUpBai", "bd");
 		Fold("tester1", "");
 		G(new { evt = "finish", data = new[] { R("bob", 600, 5800, 3, 40, 41), R("tester1", -300, 700, 0, 13, 26), R("dave", -200, 2800, 0, 7, 8) } }, "5.800", "Thua");
+		Assert.True(play.Until(() => ChipsAt("bob")), "the pot did not reach the winner");
 		play.Run(4);
 		// Round 2: tester1 deals and acts first.
 		G(new { evt = "lc", Arr = new[] { 13, 26 }, Dealer = "tester1" }, "Theo $200");

@@ -102,7 +102,6 @@ public class ShopTests
 		play.LogIn();
 		play.EnterRoom("8005");
 		var view = Open<CaoThuViewScript>(play, "tap RoomViewScripts.ClickCaoThu");
-		Tab(view, "0");
 		Shows(play, "homqua1", "homqua2", "150");
 		Tab(view, "1");
 		Shows(play, "ngay1", "ngay2");
@@ -117,7 +116,6 @@ public class ShopTests
 		using var play = new Play();
 		play.LogIn();
 		var view = Open<VuaBaiViewScript>(play, "tap LobbyViewScript.ClickVuaBai");
-		Tab(view, "0");
 		Shows(play, "vua_homqua1", "vua_homqua2", "9000000");
 		Tab(view, "1");
 		Shows(play, "vua_tuan1", "vua_tuan2");
@@ -240,22 +238,21 @@ public class ShopTests
 		play.Do("toggle BanhViewScript.tg_ketbac on");
 		Shows(play, "Tổng 400.000");
 		var safe = view.gameObject.GetComponentsInChildren<ItemSafeGold>();
-		safe.First(x => !x.isRut && x.money == 50000).OnClick();
+		safe.First(x => !x.isRut && x.money == 50000).GetComponent<UIButton>().OnClick();
 		sent = play.ExpectEvt("10");
 		Assert.Equal("tester1", (string)sent["Name"]);
 		Assert.Equal(50000, (long)sent["AG"]);
-		safe.First(x => x.isRut && x.money == 50000).OnClick();
+		safe.First(x => x.isRut && x.money == 50000).GetComponent<UIButton>().OnClick();
 		Shows(play, "Không có gì trong két để rút.");
-		safe.First(x => x.isRut && x.money == 200000).OnClick();
+		safe.First(x => x.isRut && x.money == 200000).GetComponent<UIButton>().OnClick();
 		Shows(play, "Bạn có 2");
 		var rut = Play.Find<PanelRut>();
-		rut.gameObject.AddComponent<UIPopUp>(); // the scene's panel carries its popup; built panels hold one script
 		rut.GetComponentInChildren<UnityEngine.UI.Slider>().value = 2;
-		play.Do("tap PanelRut.OnValueChangeSlider");
 		play.Do("tap PanelRut.ClickOk");
 		sent = play.ExpectEvt("15");
 		Assert.Equal(2, (int)sent["T"]);
 		Assert.Equal(new[] { 5, 6 }, sent["Arr"].ToObject<int[]>());
+		Assert.True(play.Until(() => !rut.gameObject.activeSelf), "the withdraw panel closes");
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

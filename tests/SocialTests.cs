@@ -33,6 +33,8 @@ public class SocialTests
 		Assert.True(play.Until(() => Play.Find<ChatViewScript>() != null));
 		play.Do("tap ChatViewScript.OnClickEmotion *e12");
 		Assert.Equal("*e12", (string)play.ExpectEvt("chattable")["T"]);
+		play.Game(new { evt = "chattable", Name = "bob", NName = "", Data = "", T = "*e12" });
+		Assert.True(play.Until(() => Shown("e12")), "bob's emotion shows on his seat");
 		// bob's line shows in his bubble, then in the history; the bubble hides after its wait.
 		play.Game(new { evt = "chattable", Name = "bob", NName = "", Data = "hi there", T = "" });
 		Assert.True(play.Until(() => play.Screen.Contains("txt_chat \"hi there\"")));

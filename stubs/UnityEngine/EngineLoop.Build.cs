@@ -32,6 +32,7 @@ namespace UnityEngine
 				var root = new GameObject(name);
 				build(root);
 				Fill(root.transform, 0, root);
+				if (WireTable.TryGetValue(name, out Action<GameObject> wire)) wire(root);
 				return root;
 			}
 			finally
@@ -185,6 +186,7 @@ namespace UnityEngine
 				case null: case string _: case ValueType _: return true;
 				case Object o: result = map.TryGetValue(o, out Object m) ? m : o; return true;
 				case Delegate _: return false;
+				case Events.UnityEvent e: result = e.CopyPersistent(o => map.TryGetValue(o, out Object m) ? m : o); return true;
 				case Array a:
 					Array na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 					for (int i = 0; i < a.Length; i++) na.SetValue(TryClone(a.GetValue(i), map, depth, out object e) ? e : a.GetValue(i), i);

@@ -15,6 +15,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action<GameObject>> SceneTable = new Dictionary<string, Action<GameObject>>();
 		public static readonly Dictionary<string, Action<GameObject>> PrefabTable = new Dictionary<string, Action<GameObject>>();
 		public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
+		/// <summary>Scene or prefab name -> what the editor wired in it (listeners, references, toggles on), run once its references are filled.</summary>
+		public static readonly Dictionary<string, Action<GameObject>> WireTable = new Dictionary<string, Action<GameObject>>();
 		/// <summary>Exceptions thrown by scripts (Awake, Update, coroutines, Invoke...) or given to Debug.LogException.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static string DataPath = Path.Combine(Directory.GetCurrentDirectory(), "PlayerData");

@@ -1,5 +1,7 @@
-// Stand-in for Unity's events (UnityEngine.Events.UnityAction, UnityEvent): listeners added in code, called in order by Invoke.
+// Stand-in for Unity's events (UnityEngine.Events.UnityAction, UnityEvent): calls wired in the editor, then listeners added in code, called in order by Invoke.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -9,14 +11,26 @@ namespace UnityEngine.Events
 	public class UnityEvent
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
+		readonly List<UnityAction> persistent = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c == call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 
+		/// <summary>A call wired in the editor: code can't remove it, and Instantiate copies it, pointed at the copy's target.</summary>
+		public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
+
+		internal UnityEvent CopyPersistent(Func<Object, Object> map)
+		{
+			var copy = new UnityEvent();
+			foreach (UnityAction c in persistent)
+				copy.persistent.Add((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), map((Object)c.Target), c.Method));
+			return copy;
+		}
+
 		public void Invoke()
 		{
-			foreach (UnityAction c in calls.ToArray()) c();
+			foreach (UnityAction c in persistent.Concat(calls).ToArray()) c();
 		}
 	}
 
