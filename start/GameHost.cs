@@ -201,12 +201,15 @@ public class GameHost
 		}
 	}
 
-	/// <summary>The live component of this type name in the loaded scenes, if any.</summary>
+	/// <summary>The live component of this type name in the loaded scenes, if any; "Type#n" is the
+	/// n-th of them in the screen's order.</summary>
 	public static Component Find(string typeName)
 	{
+		string[] at = typeName.Split('#');
+		int n = at.Length > 1 ? int.Parse(at[1]) : 1;
 		foreach (var root in EngineLoop.RootObjects())
 			foreach (var c in root.GetComponentsInChildren<Component>())
-				if (c.GetType().Name == typeName)
+				if (c.GetType().Name == at[0] && --n == 0)
 					return c;
 		return null;
 	}
@@ -218,11 +221,12 @@ public class GameHost
 
 	/// <summary>
 	/// One console line, doing what a tap would:
-	///   tap Type.Method [args]    call a public method of a loaded script
-	///   type Type.field text      type into an InputField field
-	///   toggle Type.field on|off  switch a Toggle field
-	///   press Type.field [i]      click a Button/UIButton field (or item i of an array of them)
-	///   screen                    the active objects of the loaded scenes with their texts
+	///   tap Type.Method [args]        call a public method of a loaded script; the last argument takes the rest of the line
+	///   type Type.field text          type into an InputField field
+	///   toggle Type.field [i] on|off  switch a Toggle field (or item i of an array of them)
+	///   press Type.field [i]          tap a Button/UIButton/Toggle field (or item i of an array of them)
+	///   screen                        the active objects of the loaded scenes with their texts
+	/// Type#n instead of Type picks the n-th live one, as the screen numbers them.
 	/// </summary>
 	public string Do(string line)
 	{
@@ -242,13 +246,15 @@ public class GameHost
 				((InputField)Field(c, target[1])).text = rest;
 				return "ok";
 			case "toggle":
-				((Toggle)Field(c, target[1])).isOn = rest == "on";
+				string[] r = rest.Split(' ');
+				((Toggle)Item(c, target[1], r.Length > 1 ? r[0] : "")).isOn = r[r.Length - 1] == "on";
 				return "ok";
 			case "press":
-				object o = Field(c, target[1]);
-				if (rest.Length > 0) o = ((System.Collections.IList)o)[int.Parse(rest)];
+				object o = Item(c, target[1], rest);
 				GameObject g = o as GameObject ?? ((Component)o).gameObject;
-				if (g.GetComponent<Button>() is Button b) b.onClick.Invoke(); else g.GetComponent<UIButton>().OnClick();
+				if (g.GetComponent<Button>() is Button b) b.onClick.Invoke();
+				else if (g.GetComponent<Toggle>() is Toggle t) t.isOn = !t.isOn;
+				else g.GetComponent<UIButton>().OnClick();
 				return "ok";
 		}
 		return "? " + line;
@@ -264,27 +270,41 @@ public class GameHost
 		throw new ArgumentException("no field " + name);
 	}
 
+	/// <summary>A field's value, or item i of the array it holds.</summary>
+	static object Item(Component c, string name, string i)
+	{
+		object o = Field(c, name);
+		return i.Length > 0 ? ((System.Collections.IList)o)[int.Parse(i)] : o;
+	}
+
 	static string Call(Component c, string method, string rest)
 	{
-		string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ');
+		int words = rest.Length == 0 ? 0 : rest.Split(' ').Length;
 		MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-		if (m == null) return "no method " + method + " with " + args.Length + " args";
+			.Where(x => x.Name == method && x.GetParameters().Length <= words && (x.GetParameters().Length > 0 || words == 0))
+			.OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
+		if (m == null) return "no method " + method + " with " + words + " args";
+		// The last argument takes the rest of the line, spaces and all.
+		string[] args = words == 0 ? new string[0] : rest.Split(new[] { ' ' }, m.GetParameters().Length);
 		object[] values = m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray();
 		m.Invoke(c, values);
 		return "ok";
 	}
 
-	/// <summary>The active objects of the loaded scenes, with their texts.</summary>
+	/// <summary>The active objects of the loaded scenes, with their texts; a script of which more
+	/// than one is live shows its number, Type#n.</summary>
 	public static string Screen()
 	{
 		var sb = new StringBuilder();
+		var numbers = EngineLoop.RootObjects().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).Where(c => !(c is Graphic))
+			.GroupBy(c => c.GetType().Name).Where(g => g.Count() > 1)
+			.SelectMany(g => g.Select((c, i) => (c, g.Key + "#" + (i + 1)))).ToDictionary(x => x.c, x => x.Item2);
 		foreach (var root in EngineLoop.RootObjects())
-			Dump(root, 0, sb);
+			Dump(root, 0, sb, numbers);
 		return sb.ToString();
 	}
 
-	static void Dump(GameObject go, int depth, StringBuilder sb)
+	static void Dump(GameObject go, int depth, StringBuilder sb, Dictionary<MonoBehaviour, string> numbers)
 	{
 		if (!go.activeSelf) return;
 		string texts = "";
@@ -294,9 +314,11 @@ public class GameHost
 		if (input != null) texts += " [" + input.text + "]";
 		var toggle = go.GetComponent<Toggle>();
 		if (toggle != null) texts += toggle.isOn ? " (on)" : " (off)";
+		foreach (var c in go.GetComponents<MonoBehaviour>())
+			if (numbers.TryGetValue(c, out string number)) texts += " " + number;
 		bool hasContent = texts.Length > 0 || depth == 0;
 		if (hasContent) sb.Append(new string(' ', depth * 2)).Append(go.name).Append(texts).Append('\n');
 		for (int i = 0; i < go.transform.childCount; i++)
-			Dump(go.transform.GetChild(i).gameObject, depth + 1, sb);
+			Dump(go.transform.GetChild(i).gameObject, depth + 1, sb, numbers);
 	}
 }

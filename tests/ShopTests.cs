@@ -104,7 +104,7 @@ public class ShopTests
 		var view = Open<CaoThuViewScript>(play, "tap RoomViewScripts.ClickCaoThu");
 		Tab(view, "0");
 		Shows(play, "homqua1", "homqua2", "150");
-		Tab(view, "1");
+		play.Do("press CaoThuViewScript.tg_tab 1");
 		Shows(play, "ngay1", "ngay2");
 		play.Do("tap CaoThuViewScript.ClickBack");
 		Assert.DoesNotContain("homqua1", play.Screen);
@@ -119,7 +119,7 @@ public class ShopTests
 		var view = Open<VuaBaiViewScript>(play, "tap LobbyViewScript.ClickVuaBai");
 		Tab(view, "0");
 		Shows(play, "vua_homqua1", "vua_homqua2", "9000000");
-		Tab(view, "1");
+		play.Do("toggle VuaBaiViewScript.tg_tab 1 on");
 		Shows(play, "vua_tuan1", "vua_tuan2");
 		Assert.DoesNotContain("vua_homqua1", play.Screen);
 		play.Do("toggle VuaBaiViewScript.tg_gioi_thieu on");

@@ -33,6 +33,10 @@ public class SocialTests
 		Assert.True(play.Until(() => Play.Find<ChatViewScript>() != null));
 		play.Do("tap ChatViewScript.OnClickEmotion *e12");
 		Assert.Equal("*e12", (string)play.ExpectEvt("chattable")["T"]);
+		play.Do("tap TLMNViewScript.ClickChat");
+		Assert.True(play.Until(() => Play.Find<ChatViewScript>() != null));
+		play.Do("tap ChatViewScript.OnClickChatText chúc cả bàn vui");
+		Assert.Equal("chúc cả bàn vui", (string)play.ExpectEvt("chattable")["Data"]);
 		// bob's line shows in his bubble, then in the history; the bubble hides after its wait.
 		play.Game(new { evt = "chattable", Name = "bob", NName = "", Data = "hi there", T = "" });
 		Assert.True(play.Until(() => play.Screen.Contains("txt_chat \"hi there\"")));
@@ -96,10 +100,11 @@ public class SocialTests
 		play.Do("tap LobbyViewScript.ClickCaNhan");
 		// The avatar list: one ItemAvata per configured avatar; picking one is confirmed by the lobby.
 		Assert.True(play.Until(() => EngineLoop.RootObjects().SelectMany(All).Count(g => g.GetComponent<ItemAvata>() != null && g.activeInHierarchy) == AppConfig.GameConfig.NUM_AVATA));
-		play.Do("tap ItemAvata.OnClickChangeAvata");
-		Assert.Equal(1, (int)play.ExpectEvt("changea")["A"]);
+		Assert.Contains("ItemAvata(Clone) ItemAvata#7", play.Screen);
+		play.Do("tap ItemAvata#7.OnClickChangeAvata");
+		Assert.Equal(7, (int)play.ExpectEvt("changea")["A"]);
 		play.Service(new { evt = "changea", error = "0" });
-		Assert.True(play.Until(() => AppConfig.ClientConfig.UserInfo.AVATAR_ID == "1"));
+		Assert.True(play.Until(() => AppConfig.ClientConfig.UserInfo.AVATAR_ID == "7"));
 		// A new password that is not typed twice the same is refused; the next one goes out.
 		play.Do("type InfoPlayerViewScript.ip_old_pass secret1");
 		play.Do("type InfoPlayerViewScript.ip_new_pass abc999");
