@@ -17,10 +17,6 @@ public class ShopTests
 	static GameObject Part(Component screen, string name) =>
 		screen.gameObject.GetComponentsInChildren<Transform>(true).First(x => x.name == name).gameObject;
 
-	/// <summary>A tap on the tab (toggle) of that object name.</summary>
-	static void Tab(Component screen, string name) =>
-		screen.gameObject.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).First(x => x.name == name).isOn = true;
-
 	static T Open<T>(Play play, string tap) where T : Component
 	{
 		play.Do(tap);
@@ -103,7 +99,7 @@ public class ShopTests
 		play.EnterRoom("8005");
 		var view = Open<CaoThuViewScript>(play, "tap RoomViewScripts.ClickCaoThu");
 		Shows(play, "homqua1", "homqua2", "150");
-		Tab(view, "1");
+		play.Do("press CaoThuViewScript.tg_tab 1");
 		Shows(play, "ngay1", "ngay2");
 		play.Do("tap CaoThuViewScript.ClickBack");
 		Assert.DoesNotContain("homqua1", play.Screen);
@@ -117,7 +113,7 @@ public class ShopTests
 		play.LogIn();
 		var view = Open<VuaBaiViewScript>(play, "tap LobbyViewScript.ClickVuaBai");
 		Shows(play, "vua_homqua1", "vua_homqua2", "9000000");
-		Tab(view, "1");
+		play.Do("toggle VuaBaiViewScript.tg_tab 1 on");
 		Shows(play, "vua_tuan1", "vua_tuan2");
 		Assert.DoesNotContain("vua_homqua1", play.Screen);
 		play.Do("toggle VuaBaiViewScript.tg_gioi_thieu on");
