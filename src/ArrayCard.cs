@@ -84,6 +84,7 @@ public class ArrayCard : MonoBehaviour
 	public void ChiaBaiTienLen(int[] cards, bool isMe, UnityAction callback = null)
 	{
 		Show(cards, isMe);
+		if (isMe) SetTouchCardHand(true);
 		if (callback != null) callback();
 	}
 

@@ -171,6 +171,8 @@ public class TlmnSamTests
 		play.ExpectEvt("sgame");
 		int[] hand = { 25, 26, 27, 28, 2, 7, 12, 30, 35, 39 };
 		G(new { evt = "lc", Arr = hand }, s => s.Contains("9♥"));
+		TapCard(me, 2);
+		Assert.True(me.CardHand.GetCardbyIDCard(2).IsChoose);
 		play.Do("tap SamView.ClickKhongSam");
 		Assert.Equal(1, (int)play.ExpectEvt("asam")["sam"]);
 		G(new { evt = "asam", N = "tester1", sam = 1 }, s => s.Contains("Không báo Sâm"));
