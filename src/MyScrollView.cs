@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// A list of rows made from one item prefab. Rows are made and filled on demand, each frame, for
-/// the rows not filled yet: UpdateInfo(row, index) fills one. Rows are kept and reused after
+/// the rows not filled yet: UpdateInfo(row, index) fills one. Its rows are kept and reused after
 /// ClearCells.
 /// </summary>
 public class MyScrollView : MonoBehaviour
@@ -28,12 +28,13 @@ public class MyScrollView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides every row; rows are filled again from the first one.
+	/// Hides every row of its content, its own and those a view put there; rows are filled again
+	/// from the first one.
 	/// </summary>
 	public void ClearCells ()
 	{
-		foreach (GameObject cell in cells) {
-			cell.SetActive (false);
+		foreach (Transform row in transform) {
+			row.gameObject.SetActive (false);
 		}
 		filledCount = 0;
 	}

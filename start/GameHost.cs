@@ -120,6 +120,12 @@ public class GameHost
 		{ "XocAoLoi.img_dices", 3 }, { "ItemHistoryMiniDice.img_dices", 3 }, { "ItemHistoryXocDia.img_quan", 4 },
 	};
 
+	/// <summary>"Type.field" -> the field of that script whose object it is too, where a scene points both at one object.</summary>
+	public static readonly Dictionary<string, string> SameObjects = new Dictionary<string, string>
+	{
+		{ "CaoThuViewScript.tfParent", "my_scroll_view" },
+	};
+
 	/// <summary>Scripts of the first scene, the one Unity plays first.</summary>
 	public static readonly Type[] FirstScene =
 	{
@@ -163,6 +169,8 @@ public class GameHost
 		EngineLoop.SceneTable["main"] = AddScripts(FirstScene);
 		foreach (var a in ArrayLengths)
 			EngineLoop.ArrayLengths[a.Key] = a.Value;
+		foreach (var o in SameObjects)
+			EngineLoop.SameObjects[o.Key] = o.Value;
 		SceneManager.LoadScene("main");
 		LoadAssetBundle.LoadScene("login", "login", null, 0.01f);
 	}

@@ -60,7 +60,7 @@ namespace UnityEngine
 					object current = f.GetValue(c);
 					if (IsRef(ft))
 					{
-						if (current as Object == null) f.SetValue(c, Make(ft, f.Name, c, depth, root, true));
+						if (current as Object == null) f.SetValue(c, SameObjects.TryGetValue(t.Name + "." + f.Name, out string same) ? ObjectOf(ft, t.GetField(same, Fields).GetValue(c)) : Make(ft, f.Name, c, depth, root, true));
 					}
 					else if (current == null && et != null && IsRef(et))
 					{
@@ -74,6 +74,13 @@ namespace UnityEngine
 						f.SetValue(c, items);
 					}
 				}
+		}
+
+		/// <summary>The object another reference points at, as the type of this one.</summary>
+		static object ObjectOf(Type type, object other)
+		{
+			GameObject go = other as GameObject ?? ((Component)other).gameObject;
+			return type == typeof(GameObject) ? go : go.GetComponent(type);
 		}
 
 		/// <summary>An element of a serialized array named like a prefab: a copy of that prefab under the owner.</summary>

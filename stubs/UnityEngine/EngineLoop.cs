@@ -15,6 +15,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action<GameObject>> SceneTable = new Dictionary<string, Action<GameObject>>();
 		public static readonly Dictionary<string, Action<GameObject>> PrefabTable = new Dictionary<string, Action<GameObject>>();
 		public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
+		/// <summary>"Type.field" -> an earlier serialized field of that script whose object it references too, where a scene points both at one object.</summary>
+		public static readonly Dictionary<string, string> SameObjects = new Dictionary<string, string>();
 		/// <summary>Exceptions thrown by scripts (Awake, Update, coroutines, Invoke...) or given to Debug.LogException.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static string DataPath = Path.Combine(Directory.GetCurrentDirectory(), "PlayerData");
@@ -93,6 +95,8 @@ namespace UnityEngine
 
 		/// <summary>The root objects of the loaded scenes (DontDestroyOnLoad included), oldest first.</summary>
 		public static GameObject[] RootObjects() => roots.FindAll(g => InScene(g)).ToArray();
+
+		internal static GameObject[] RootObjectsOf(SceneData scene) => roots.FindAll(g => g.sceneData == scene && InScene(g)).ToArray();
 
 		internal static void AtNextFrame(Action a) => nextFrame.Add(a);
 
