@@ -28,7 +28,7 @@ public class LoadAssetBundle : MonoBehaviour
 
 	/// <summary>
 	/// After the delay, loads the scene on top of the loaded ones, then runs the callback. The
-	/// caller unloads the scenes it replaces. A scene that is loaded already is loaded afresh.
+	/// caller unloads the scenes it replaces. A scene that is loaded already is shown as it is.
 	/// </summary>
 	public static void LoadScene (string bundleName, string sceneName, UnityAction callback = null, float delay = 0f)
 	{
@@ -41,9 +41,12 @@ public class LoadAssetBundle : MonoBehaviour
 			yield return new WaitForSeconds (delay);
 		}
 		if (SceneManager.GetSceneByName (sceneName).isLoaded) {
-			SceneManager.UnloadSceneAsync (sceneName);
+			foreach (GameObject root in SceneManager.GetSceneByName (sceneName).GetRootGameObjects ()) {
+				root.SetActive (true);
+			}
+		} else {
+			yield return SceneManager.LoadSceneAsync (sceneName, LoadSceneMode.Additive);
 		}
-		yield return SceneManager.LoadSceneAsync (sceneName, LoadSceneMode.Additive);
 		if (!SceneManager.GetSceneByName (sceneName).isLoaded) {
 			Debug.LogError ("Scene " + sceneName + " could not be loaded");
 			yield break;

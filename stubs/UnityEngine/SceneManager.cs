@@ -18,6 +18,7 @@ namespace UnityEngine.SceneManagement
 	{
 		internal SceneData data;
 		public bool isLoaded => data != null && data.loaded;
+		public GameObject[] GetRootGameObjects() => EngineLoop.RootObjectsOf(data);
 	}
 
 	public static class SceneManager
