@@ -100,12 +100,13 @@ public class ShopTests
 	{
 		using var play = new Play();
 		play.LogIn();
-		play.EnterRoom("8005");
+		play.EnterRoom("8012");
 		var view = Open<CaoThuViewScript>(play, "tap RoomViewScripts.ClickCaoThu");
 		Tab(view, "0");
 		Shows(play, "homqua1", "homqua2", "150");
 		Tab(view, "1");
 		Shows(play, "ngay1", "ngay2");
+		Assert.DoesNotContain("homqua1", play.Screen);
 		play.Do("tap CaoThuViewScript.ClickBack");
 		Assert.DoesNotContain("homqua1", play.Screen);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -139,6 +140,9 @@ public class ShopTests
 		object Win(string name, long win) => new { userid = "1", username = name, avatar = 1, markUnit = 1000, markWin = win, timeWin = 1700000000000, vip = 1, diamondType = 0 };
 		play.Service(new { evt = "jackpothistory", data = new { lswin = new[] { Win("an", 500000), Win("binh", 2000000) } } });
 		Shows(play, "an", "500.000", "binh", "2.000.000");
+		play.Do("tap LobbyViewScript.OnClickHu");
+		play.Run(0.3f);
+		Shows(play, "binh", "2.000.000");
 		play.Do("toggle HistoryHuViewScript.tg_gioi_thieu on");
 		var web = Play.Find<UniWebView>();
 		Assert.True(web.Shown);
@@ -189,6 +193,8 @@ public class ShopTests
 		Assert.True(selectNet.activeSelf); // no SIM here: the player picks the network
 		play.Do("tap PoaymoenotoViewScript.OnClickSendSoMoSo_Viel");
 		Assert.False(selectNet.activeSelf);
+		Tap<ItemTheNap>(play, view, x => x.dataPayment.Cost == "30.000 VND");
+		play.Do("tap PoaymoenotoViewScript.OnClickSendSoMoSo_Mbi");
 
 		play.Do("toggle PoaymoenotoViewScript.tg_inape_gg on");
 		Shows(play, "0.99 USD", "4.99 USD");
