@@ -126,7 +126,12 @@ public class GameHost
 		{ "poker", root => OnSlide(root.GetComponent<PokerView>(), "betSlider", v => v.UpdateTextSlider()) },
 		{ "lieng", root => OnSlide(root.GetComponent<LiengView>(), "betSlider", v => v.UpdateTextSlider()) },
 		{ "xito", root => OnSlide(root.GetComponent<XiToView>(), "betSlider", v => v.UpdateTextSlider()) },
-		{ "caothu", root => Tabs(root, "tg_tab", root.GetComponent<CaoThuViewScript>()) },
+		{ "caothu", root =>
+			{
+				var view = root.GetComponent<CaoThuViewScript>();
+				SetField(view, "tfParent", ((Component)Field(view, "my_scroll_view")).transform); // the rows are the scroll view's content
+				Tabs(root, "tg_tab", view);
+			} },
 		{ "vuabai", root => Tabs(root, "tg_tab", root.GetComponent<VuaBaiViewScript>()) },
 		{ "banh", root =>
 			{
@@ -304,12 +309,16 @@ public class GameHost
 		return "? " + line;
 	}
 
-	static object Field(Component c, string name)
+	static object Field(Component c, string name) => FieldOf(c, name).GetValue(c);
+
+	static void SetField(Component c, string name, object value) => FieldOf(c, name).SetValue(c, value);
+
+	static FieldInfo FieldOf(Component c, string name)
 	{
 		for (Type t = c.GetType(); t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(c);
+			if (f != null) return f;
 		}
 		throw new ArgumentException("no field " + name);
 	}

@@ -96,6 +96,8 @@ namespace UnityEngine
 		/// <summary>The root objects of the loaded scenes (DontDestroyOnLoad included), oldest first.</summary>
 		public static GameObject[] RootObjects() => roots.FindAll(g => InScene(g)).ToArray();
 
+		internal static GameObject[] RootObjectsOf(SceneData scene) => roots.FindAll(g => g.sceneData == scene && InScene(g)).ToArray();
+
 		internal static void AtNextFrame(Action a) => nextFrame.Add(a);
 
 		internal static void LogException(Exception e)
