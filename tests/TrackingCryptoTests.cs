@@ -17,6 +17,7 @@ public class TrackingCryptoTests
 		var info = new ProcessStartInfo("node", "index.js")
 		{
 			WorkingDirectory = Path.Combine(dir, "stubs", "tracking"),
+			RedirectStandardInput = true,
 			RedirectStandardOutput = true,
 			RedirectStandardError = true,
 		};
@@ -47,10 +48,25 @@ public class TrackingCryptoTests
 				while (lines.TryTake(out string l)) all += l + "\n";
 				return all.Contains("GAMELIST_VIEW") && all.Contains("reginfo") && all.Contains("load_config");
 			}, 15);
+			play.Do("tap LobbyViewScript.ClickNapThe");
+			Assert.True(play.Until(() => play.Screen.Contains("50.000 VND")), "no payment screen");
+			play.Do("toggle PoaymoenotoViewScript.tg_inape_gg on");
+			ItemTheNap item = null;
+			Assert.True(play.Until(() => (item = Play.Find<PoaymoenotoViewScript>().GetComponentsInChildren<ItemTheNap>().FirstOrDefault(x => x.dataPayment.itemId == "gold.pack1")) != null), "no store item");
+			UnityEngine.Purchasing.StandInStore.TestPayNext = true;
+			item.GetComponent<UIButton>().OnClick();
+			play.Until(() =>
+			{
+				while (lines.TryTake(out string l)) all += l + "\n";
+				return all.Contains("payment_success");
+			}, 10);
+			node.StandardInput.WriteLine("{\"event\":\"notify\",\"data\":\"Bảo trì lúc 23h\"}");
+			Assert.True(play.Until(() => play.Screen.Contains("Bảo trì lúc 23h")), "no notify shown in\n" + play.Screen);
 			Assert.Contains("\"event\":\"changeScene\"", all);
 			Assert.Contains("GAMELIST_VIEW", all);
 			Assert.Contains("\"event\":\"reginfo\"", all);
 			Assert.Contains("load_config", all);
+			Assert.Contains("payment_success", all);
 		}
 		finally
 		{
