@@ -384,12 +384,14 @@ public class BanhViewScript : BaseAppScript
         }
         listReceiveGoldData.Clear();
         listReceiveGoldData.AddRange((List<ItemReceiveGoldData>)param[0]);
-        StartCoroutine(WaitShow());
+        if (waitShow != null) StopCoroutine(waitShow);
+        waitShow = StartCoroutine(WaitShow());
     }
+    Coroutine waitShow;
     IEnumerator WaitShow()
     {
         // A reply that arrives before the slots are built waits here instead of writing to slots
-        // that do not exist yet.
+        // that do not exist yet; a newer reply stops the older wait.
         yield return new WaitUntil(()=> { return (isLoadDone == true); });
 
         long sumM = 0;

@@ -142,8 +142,7 @@ public class NotiNewsViewScript : BaseAppScript
             string url = notiViewDataNew.arrButton[i].urlButton;
             yield return StartCoroutine(LoadImageFromWeb(img, url, () =>
             {
-                // A listener is added on every load, so a reused button collects one more handler
-                // each time it is shown.
+                btn._onClick.RemoveAllListeners();
                 btn._onClick.AddListener(() =>
                 {
                     OnClick(btn.gameObject);

@@ -237,9 +237,10 @@ public class PoaymoenotoViewScript:BaseAppScript
     
     public void OpenSomosoDefault()
     {
+        // Turning the tab on builds the list through its listener; a tab already on fires nothing.
+        if (tg_somoso.isOn) OnValueChange_InitSoMoSo(true);
         tg_somoso.isOn = true;
         obj_panel_somoso.SetActive(true);
-        OnValueChange_InitSoMoSo(true);
     }
 
     public void SetOpenSelectNet()

@@ -60,7 +60,7 @@ public class ShopTests
 			["event"] = "news",
 			["data"] = new JArray(
 				NewsPage("n1", NewsButton("suggestbet", 8005), NewsButton("capsa"), NewsButton("openlink", 0, "http://127.0.0.1:8080/promo?u=%userid%&t=%logintype%")),
-				NewsPage("n2", NewsButton("share"))),
+				NewsPage("n2", NewsButton("share"), NewsButton("card"))),
 		};
 		var view = Open<NotiNewsViewScript>(play, "tap SocketIOController.HandleNoti " + news.ToString(Newtonsoft.Json.Formatting.None));
 		GameObject popup = view.gameObject.GetComponentInChildren<UIPopUp>(true).gameObject;
@@ -71,8 +71,15 @@ public class ShopTests
 		Assert.Equal("8005", (string)play.ExpectEvt("searchT")["gameid"]);
 		Tap<UIButton>(play, view, x => x.name == "openlink");
 		Assert.Equal("http://127.0.0.1:8080/promo?u=12&t=se", Application.lastOpenedURL);
+		var pooled = view.gameObject.GetComponentsInChildren<UIButton>().First(x => x.name == "capsa").GetComponent<UnityEngine.UI.Image>();
+		Sprite shown = pooled.sprite;
 		play.Do("tap NotiNewsViewScript.OnBack");
+		Assert.True(play.Until(() => pooled.sprite != shown), "the pooled button shows again as card");
 		Tap<UIButton>(play, view, x => x.name == "share");
+		Tap<UIButton>(play, view, x => x.name == "card");
+		Assert.True(play.Until(() => Play.Loaded("poaymoenoto")));
+		play.Run(0.5f);
+		Assert.Single(EngineLoop.RootObjects(), x => x.GetComponent<PoaymoenotoViewScript>() != null);
 		play.Do("tap NotiNewsViewScript.OnBack");
 		Assert.True(play.Until(() => !popup.activeSelf), "the last page's back closes");
 		Assert.Empty(EngineLoop.Exceptions);
@@ -204,6 +211,18 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void PaymentOpensOnSmsWhenCardIsOff()
+	{
+		using var play = new Play("config_links_nocard.json");
+		play.LogIn();
+		var view = Open<PoaymoenotoViewScript>(play, "tap LobbyViewScript.ClickNapThe");
+		Shows(play, "15.000 VND", "30.000 VND");
+		play.Run(1f);
+		Assert.Equal(2, view.gameObject.GetComponentsInChildren<ItemTheNap>().Length);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void BankReceivesTransfersDepositsAndWithdraws()
 	{
 		using var play = new Play();
@@ -217,6 +236,7 @@ public class ShopTests
 		Assert.Equal(1, (int)play.ExpectEvt("31")["Id"]);
 		play.Service(new { evt = "31", AG = 600000 });
 		play.ExpectEvt("22");
+		play.Service(new { evt = "22", P = 0, data = new[] { Mail(2, "ban2", 300000), Mail(5, "tester1", 200000), Mail(6, "tester1", 200000) } });
 
 		play.Do("toggle BanhViewScript.tg_chuyengold on");
 		Shows(play, "Phí chuyển: 2", "500.000", "1.000.000");
