@@ -61,6 +61,7 @@ public class ShopTests
 		var view = Open<NotiNewsViewScript>(play, "tap SocketIOController.HandleNoti " + news.ToString(Newtonsoft.Json.Formatting.None));
 		GameObject popup = view.gameObject.GetComponentInChildren<UIPopUp>(true).gameObject;
 		Assert.True(play.Until(() => popup.activeSelf), "the first page shows");
+		Assert.True(play.Until(() => view.GetComponentsInChildren<UnityEngine.UI.Image>().Count(x => x.GetComponent<UIButton>() != null && x.sprite != null) == 3), "the page's buttons are loaded");
 		Tap<UIButton>(play, view, x => x.name == "suggestbet");
 		Assert.Equal(8005, (int)play.ExpectEvt("playnow")["M"]);
 		Tap<UIButton>(play, view, x => x.name == "capsa");
