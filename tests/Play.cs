@@ -62,6 +62,9 @@ public sealed class Play : IDisposable
 	{
 		if (GameControl.instance != null && GameControl.instance.cubeia != null)
 			GameControl.instance.cubeia.disconnect();
+		// The tracking socket ends with the program too, as when its process ends.
+		if (SocketIOController.instance != null)
+			(typeof(SocketIOController).GetField("_socket", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SocketIOController.instance) as Quobject.SocketIoClientDotNet.Client.Socket)?.Close();
 		EngineLoop.Reset();
 	}
 
