@@ -40,7 +40,6 @@ public class TrackingCryptoTests
 		{
 			using var play = new Play();
 			Assert.True(play.Until(() => lines.TryTake(out string l) && l.StartsWith("connected")), "no tracking connection");
-			play.Until(() => false, 2); // the client's transport upgrade settles first
 			play.LogIn("tester1");
 			string all = "";
 			play.Until(() =>

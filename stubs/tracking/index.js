@@ -1,28 +1,32 @@
 // Stand-in for the game's socket.io tracking server: prints each event it receives as one JSON line,
 // and sends each JSON line typed on its stdin to the connected clients as an "event".
-// socket.io 2.x speaks the client's protocol (engine.io 3) and takes its second connect to a namespace.
+// socket.io 1.x speaks the client library's protocol: it takes the client's second connect to a
+// namespace, and its polling payloads carry non-ASCII text the way the client decodes it.
 const readline = require("readline");
 
-const port = Number(process.env.PORT || 3000);
+// The client's URL (start/settings.json) gives the port and, as its path, the namespace.
+const url = new URL(require("../../start/settings.json").trackingUrl);
+const port = Number(process.env.PORT || url.port || 3000);
 const io = require("socket.io")(port);
 
 function watch(socket) {
   console.error("connected " + socket.nsp.name + " " + socket.id);
-  socket.use(([event, ...args], next) => {
+  const onevent = socket.onevent;
+  socket.onevent = function (packet) {
+    const [event, ...args] = packet.data;
     console.log(JSON.stringify({ namespace: socket.nsp.name, event, args }));
-    next();
-  });
+    onevent.call(this, packet);
+  };
   socket.on("disconnect", (reason) => console.error("disconnected " + socket.id + " " + reason));
 }
 
-// The client's URL path (e.g. /clientsiam) is its namespace, so accept any.
 io.on("connection", watch);
-io.of(/.*/).on("connection", watch);
+io.of(url.pathname).on("connection", watch);
 readline.createInterface({ input: process.stdin }).on("line", (line) => {
   if (line.trim().length == 0) return;
   try {
     const data = JSON.parse(line);
-    for (const name in io.nsps) io.nsps[name].emit("event", data);
+    io.of(url.pathname).emit("event", data);
   } catch (e) {
     console.error("not sent: " + e.message);
   }
