@@ -1,5 +1,5 @@
 // Stand-in for the game's socket.io tracking server: prints each event it receives as one JSON line,
-// and sends each JSON line typed on its stdin to the connected clients as an "event".
+// and sends each JSON line typed on its stdin to the clients in the game's namespace as an "event".
 // socket.io 1.x speaks the client library's protocol: it takes the client's second connect to a
 // namespace, and its polling payloads carry non-ASCII text the way the client decodes it.
 const readline = require("readline");
