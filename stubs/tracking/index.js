@@ -21,12 +21,13 @@ function watch(socket) {
 }
 
 io.on("connection", watch);
-io.of(url.pathname).on("connection", watch);
+const game = io.of(url.pathname);
+game.on("connection", watch);
 readline.createInterface({ input: process.stdin }).on("line", (line) => {
   if (line.trim().length == 0) return;
   try {
     const data = JSON.parse(line);
-    io.of(url.pathname).emit("event", data);
+    game.emit("event", data);
   } catch (e) {
     console.error("not sent: " + e.message);
   }
