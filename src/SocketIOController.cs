@@ -35,7 +35,6 @@ public class SocketIOController : MonoBehaviour
     public void Init()
     {
         _socket = Quobject.SocketIoClientDotNet.Client.IO.Socket(AppConfig.LinkFixed.URL_TRACKING);
-        _socket.Connect();
     }
 
     private void OnEventIO(object data)

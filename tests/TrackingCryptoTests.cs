@@ -59,8 +59,23 @@ public class TrackingCryptoTests
 				while (lines.TryTake(out string l)) all += l + "\n";
 				return all.Contains("payment_success");
 			}, 10);
-			node.StandardInput.WriteLine("{\"event\":\"notify\",\"data\":\"Bảo trì lúc 23h\"}");
-			Assert.True(play.Until(() => play.Screen.Contains("Bảo trì lúc 23h")), "no notify shown in\n" + play.Screen);
+			// One push is handled once: the game joined its namespace once, and OnEventIO logs it once.
+			var log = new StringWriter();
+			TextWriter err = Console.Error;
+			Console.SetError(TextWriter.Synchronized(log));
+			try
+			{
+				node.StandardInput.WriteLine("{\"event\":\"notify\",\"data\":\"Bảo trì lúc 23h\"}");
+				Assert.True(play.Until(() => play.Screen.Contains("Bảo trì lúc 23h")), "no notify shown in\n" + play.Screen);
+				play.Run(1);
+			}
+			finally
+			{
+				Console.SetError(err);
+			}
+			while (lines.TryTake(out string l)) all += l + "\n";
+			Assert.Single(log.ToString().Split('\n'), l => l.Contains("OnEventIO"));
+			Assert.DoesNotContain("connected /clientsiam", all);
 			Assert.Contains("\"event\":\"changeScene\"", all);
 			Assert.Contains("GAMELIST_VIEW", all);
 			Assert.Contains("\"event\":\"reginfo\"", all);
