@@ -647,7 +647,7 @@ public class LobbyViewScript : BaseAppScript
         // data is requested and ShowHistoryJackpot opens the scene once it arrives.
         if (SceneManager.GetSceneByName("history_hu").isLoaded)
         {
-            LoadAssetBundle.LoadScene("history_hu", "history_hu", null);
+            LoadAssetBundle.LoadScene("history_hu", "history_hu", PopupAndLoadingScript.instance.HideLoading);
         }
         else
         {

@@ -551,7 +551,7 @@ public class RoomViewScripts : BaseAppScript
 		// is requested first, and ShowHistoryJackpot opens the scene once the data arrives.
 		if (SceneManager.GetSceneByName("history_hu").isLoaded)
 		{
-			LoadAssetBundle.LoadScene("history_hu", "history_hu");
+			LoadAssetBundle.LoadScene("history_hu", "history_hu", PopupAndLoadingScript.instance.HideLoading);
 		}
 		else
 		{

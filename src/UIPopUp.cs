@@ -11,6 +11,7 @@ public class UIPopUp : MonoBehaviour
 
 	public void ShowDialog ()
 	{
+		transform.DOKill ();
 		gameObject.SetActive (true);
 		transform.localScale = Vector3.zero;
 		transform.DOScale (1f, DURATION);

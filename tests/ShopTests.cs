@@ -72,6 +72,8 @@ public class ShopTests
 		Sprite shown = pooled.sprite;
 		play.Do("tap NotiNewsViewScript.OnBack");
 		Assert.True(play.Until(() => pooled.sprite != shown), "the pooled button shows again as card");
+		play.Run(0.5f);
+		Assert.True(popup.activeSelf, "the second page stays shown after the first one's close");
 		Tap<UIButton>(play, view, x => x.name == "share");
 		Tap<UIButton>(play, view, x => x.name == "card");
 		Assert.True(play.Until(() => Play.Loaded("poaymoenoto")));
@@ -145,6 +147,7 @@ public class ShopTests
 		play.Do("tap LobbyViewScript.OnClickHu");
 		play.Run(0.3f);
 		Shows(play, "binh", "2.000.000");
+		Assert.False(PopupAndLoadingScript.instance.objLoading.gameObject.activeSelf, "the loading panel is gone once the history shows again");
 		play.Do("toggle HistoryHuViewScript.tg_gioi_thieu on");
 		var web = Play.Find<UniWebView>();
 		Assert.True(web.Shown);
