@@ -506,7 +506,8 @@ namespace AppConfig
 		
 			public static string GetText (string lang, string key)
 			{
-				return NGON_NGU [lang] [key].ToString ();
+				var token = NGON_NGU [lang] [key];
+				return token == null ? key + "-" + lang : token.ToString ();
 			}
 		}
 
