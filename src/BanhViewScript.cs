@@ -97,10 +97,9 @@ public class BanhViewScript : BaseAppScript
     public void ReceiveGoldResponse(params object[] param)
     {
         List<ItemReceiveGoldData> listReceiveGoldData = (List<ItemReceiveGoldData>)param[0];
-        // The list is only rebuilt when the item count changes; a reply with the same count only
-        // hides the loading popup, so changed contents at the same count leave the old rows on
-        // screen.
-        if(listReceiveGoldData.Count == countNhanGold)
+        // The list is rebuilt on every reply unless it was empty and stays empty; that reply only
+        // hides the loading popup.
+        if(listReceiveGoldData.Count == 0 && countNhanGold == 0)
         {
             PopupAndLoadingScript.instance.HideLoading();
             return;
@@ -172,9 +171,9 @@ public class BanhViewScript : BaseAppScript
                 it.transform.SetParent(null);
                 Destroy(it.gameObject);
             });
-            // Removing at i while i still goes up skips every other entry: with three queued items
-            // only the first and third are removed, and the second stays for the next call.
+            // The index steps back after each removal so every queued entry is handled.
             itemNhanVang.RemoveAt(i);
+            i--;
             // The destroy above waits for its 0.2 s tween, so this count still includes the row
             // being removed and reaches zero only when the parent was already empty.
             int count = tf_parent_nhan_gold.childCount;
