@@ -278,8 +278,8 @@ public class BetChipInTable : MonoBehaviour
             while (temp < money)
             {
                 yield return new WaitForSeconds(0.05f);
-                // If the difference is under 5, the rounded step is 0 and this loop never ends.
-                temp += Mathf.RoundToInt(percent);
+                // The step is at least 1, so a difference under 5 still reaches the target.
+                temp += Mathf.Max(1, Mathf.RoundToInt(percent));
                 chipTxt.text = "$" + MoneyHelper.FormatMoneyNormal(temp);
             }
         }
@@ -288,7 +288,7 @@ public class BetChipInTable : MonoBehaviour
             while (temp > money)
             {
                 yield return new WaitForSeconds(0.05f);
-                temp -= Mathf.RoundToInt(percent);
+                temp -= Mathf.Max(1, Mathf.RoundToInt(percent));
                 chipTxt.text = "$" + MoneyHelper.FormatMoneyNormal(temp);
             }
         }
