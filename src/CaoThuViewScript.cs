@@ -71,9 +71,9 @@ public class CaoThuViewScript : BaseAppScript
         if(obj.isOn)
         {
             index = int.Parse(obj.name);
-            // Only the new tab's list is cleared, but texture_avatas for that tab keeps growing on
-            // every reload.
+            // The new tab's rank list and its avatar texture list are both cleared on every reload.
             listRank[index].Clear();
+            texture_avatas[index].Clear();
             indexItem = 0;
             item1 = null;
             // Any avatar download still in progress is dropped so its texture is not stored
@@ -165,15 +165,28 @@ public class CaoThuViewScript : BaseAppScript
 
     GameObject objPreRank;
     int index;
+    int rankRequest;
     IEnumerator LoadRank()
     {
+        int request = ++rankRequest;
         string linkCT = AppConfig.LinkFixed.url_caothu[index] + AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID;
         WWW www = new WWW(linkCT);
         yield return www;
+        if (request != rankRequest)
+        {
+            yield break;
+        }
         // The response must be a JSON array, and an empty array shows no rows.
-        JArray ArrData = JArray.Parse(www.text.Trim());
-        Debug.LogError("-=-=-=-=-=    " + ArrData.ToString());
-        if (ArrData.Count <= 0)
+        JArray ArrData = null;
+        try
+        {
+            ArrData = JArray.Parse(www.text.Trim());
+            Debug.LogError("-=-=-=-=-=    " + ArrData.ToString());
+        }
+        catch (Exception)
+        {
+        }
+        if (ArrData == null || ArrData.Count <= 0)
         {
             PopupAndLoadingScript.instance.HideLoading();
             yield break;
@@ -187,6 +200,10 @@ public class CaoThuViewScript : BaseAppScript
             LoadAssetBundle.LoadPrefab("prefabs", "ItemRank", (objPre) =>
             {
                 objPreRank = objPre;
+                if (request != rankRequest)
+                {
+                    return;
+                }
 
                 for (int i = 0; i < ArrData.Count; i++)
                 {
