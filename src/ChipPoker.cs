@@ -37,8 +37,8 @@ public class ChipPoker : MonoBehaviour
 
 	public void MoveToPos(Vector2 pos, float duration = 0.5f, UnityAction callback = null)
 	{
-		// pos is a world position converted into this chip's own local space before the move.
-		Vector2 p = transform.InverseTransformPoint(pos);
+		// pos is a world position converted into the parent's local space before the move.
+		Vector2 p = transform.parent != null ? (Vector2)transform.parent.InverseTransformPoint(pos) : pos;
 
 		transform.DOLocalMove(p, duration).OnComplete(() =>
 			  {
