@@ -87,9 +87,11 @@ public class CreateTableViewScript : BaseAppScript
         slider_nuser.onValueChanged.AddListener(OnValueChangeNUser);
 
         slider_bet.value = 0;
-        // 1 is below the minimum of 2, so the slider clamps it to 2, which fires
-        // OnValueChangeNUser and sets nuser to 2.
+        OnValueChangeBet(slider_bet.value);
+        // 1 is below the minimum of 2, so the slider clamps it to 2; OnValueChangeNUser
+        // is then called directly and sets nuser to 2.
         slider_nuser.value = 1;
+        OnValueChangeNUser(slider_nuser.value);
     }
 
     /// <summary>
