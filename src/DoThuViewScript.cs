@@ -172,6 +172,10 @@ public class DoThuViewScript : BaseAppScript
 		// This local www hides the field, so it never interferes with an avatar download.
 		var www = new WWW (AppConfig.LinkFixed.URL_DOTHU_1);
 		yield return www;
+		if (!string.IsNullOrEmpty (www.error)) {
+			www.Dispose ();
+			yield break;
+		}
 		var jsonData = JArray.Parse (www.text.Trim ());
 		// init
 		LoadAssetBundle.LoadPrefab ("prefabs", "ItemDoThu", (GameObject objPre) => {
