@@ -291,8 +291,8 @@ public class GameControl : MonoBehaviour {
 
     /// <summary>
     /// countUpdateConfig acts as a re-entry guard. Only a call that finds it at 0 fetches the
-    /// config, and it returns to 0 only on full success. A failed first fetch sets it to 2, so the
-    /// retry scheduled for 1s later does nothing.
+    /// config, and it returns to 0 on full success or after a failed request schedules a retry
+    /// 1s later.
     /// </summary>
     public IEnumerator UpdateConfig(float time){
 		if (countUpdateConfig == 0) {
@@ -312,9 +312,9 @@ public class GameControl : MonoBehaviour {
 				{
 					PopupAndLoadingScript.instance.HideLoading();
 				}
-				countUpdateConfig++;
 				isLoadedConfig = false;
 				StartCoroutine (UpdateConfig (1.0f));
+				countUpdateConfig = 0;
 				yield break;
 			}
 			JObject json1 = JObject.Parse (www.text);
@@ -346,6 +346,11 @@ public class GameControl : MonoBehaviour {
 				www = null;
 				www = new WWW (url_dis_register, form);
 				yield return www;
+				if (!string.IsNullOrEmpty (www.error)) {
+					StartCoroutine (UpdateConfig (1.0f));
+					countUpdateConfig = 0;
+					yield break;
+				}
 				JObject jID = JObject.Parse (www.text);
 				AppConfig.ClientConfig.UserInfo.DIS_ID = jID ["id"].ToString ();
 			}
@@ -357,9 +362,11 @@ public class GameControl : MonoBehaviour {
 			www = null;
 			www = new WWW (AppConfig.LinkFixed.URL_DIS_GET_UPDATE_INFO);
 			yield return www;
-			// A failed update-info request ends this attempt with countUpdateConfig still 1.
-			// isLoadedConfig stays false and no retry is scheduled.
+			// A failed update-info request ends this attempt and schedules a retry 1s later.
+			// isLoadedConfig stays false until a later attempt succeeds.
 			if (!string.IsNullOrEmpty (www.error)) {
+				StartCoroutine (UpdateConfig (1.0f));
+				countUpdateConfig = 0;
 				yield break;
 			}
 			AppConfig.ClientConfig.UserInfo.Config = www.text;
@@ -581,6 +588,7 @@ public class GameControl : MonoBehaviour {
 						StartCoroutine (ConnectNetwork ());
 					}else{
 						PopupAndLoadingScript.instance.messageSytem.OnShow (AppConfig.ClientConfig.Language.GetText("reconect_retry"), delegate {
+							countReconnectAfterUnpaused = 0;
 							StartCoroutine (ConnectNetwork ());
 						}, delegate {
 							LoadAssetBundle.LoadScene ("login", "login", null, 0.01f);
@@ -713,7 +721,7 @@ public class GameControl : MonoBehaviour {
 				name = AppConfig.GameConfig.ListSceneGame[AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID];
 			}
 
-			if (SceneManager.GetSceneByName (name).isLoaded) {
+			if (SceneManager.GetSceneByName (name).isLoaded && cubeia.listenerServiceInGame != null) {
 				StartCoroutine (InvokeMethod (response, cubeia.listenerServiceInGame));
 			}
 		}
@@ -773,9 +781,9 @@ public class GameControl : MonoBehaviour {
 			name = AppConfig.GameConfig.ListSceneGame[AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID];
 		}
 		// Game packets that arrive before the game scene has loaded are retried every 0.05s until
-		// the scene for CURRENT_GAME_ID is loaded. An unknown id gives an empty name, which never
-		// matches a loaded scene, so the retry has no end.
-		if (SceneManager.GetSceneByName(name).isLoaded) {
+		// the scene for CURRENT_GAME_ID is loaded and its listener is set. An unknown id gives an
+		// empty name, which never matches a loaded scene, so the retry has no end.
+		if (SceneManager.GetSceneByName(name).isLoaded && cubeia.listenerGameTransportInGame != null) {
 			StartCoroutine (InvokeMethod (response, cubeia.listenerGameTransportInGame));
 		}else{
 			StartCoroutine(WaitToSetListenerGameTransport(response));
@@ -809,7 +817,7 @@ public class GameControl : MonoBehaviour {
 		if(AppConfig.GameConfig.ListSceneGame.ContainsKey(AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID)){
 			name = AppConfig.GameConfig.ListSceneGame[AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID];
 		}
-		if (SceneManager.GetSceneByName(name).isLoaded) {
+		if (SceneManager.GetSceneByName(name).isLoaded && cubeia.listenerLeaveTableInGame != null) {
 			StartCoroutine (InvokeMethod (response, cubeia.listenerLeaveTableInGame));
 		}else{
 			StartCoroutine(WaitToSetListenerLeaveResponsePacket(response));
