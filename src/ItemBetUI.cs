@@ -91,6 +91,7 @@ public class ItemBetUI : MonoBehaviour {
             Sequence dotSq_shake = DOTween.Sequence();
             dotSq_shake.Append(t1);
             dotSq_shake.Append(t2);
+            dotSq_shake.SetTarget(nhapNhay);
             dotSq_shake.SetLoops(-1);
             dotSq_shake.Play();
         } 

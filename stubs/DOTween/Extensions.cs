@@ -40,6 +40,7 @@ namespace DG.Tweening
 		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
 		/// <summary>-1 loops for ever (each loop restarts from the start values).</summary>
 		public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
+		public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 
