@@ -79,8 +79,8 @@ public class ItemSafeGold : MonoBehaviour {
         }
         else
         {
-            // The counter is hidden in both branches; only AddCountID shows it.
-            txt_count.gameObject.SetActive(false);
+            // The counter is shown whenever items are stored.
+            txt_count.gameObject.SetActive(true);
         }
     }
 
