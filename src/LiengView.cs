@@ -326,6 +326,7 @@ public class LiengView : BaseAppScript
 		{
 			StartCoroutine (GameControl.instance.ScaleNhieuPlayerPoker (listPlayersView));
 			StartCoroutine (IENemChipVaoBanDangDanh ());
+			vaobanxongchua = true;
 		});
 
 		isPlaying = true;
@@ -399,6 +400,7 @@ public class LiengView : BaseAppScript
 			GameControl.instance.XepChoNgoi (listPlayersView, tf_pos_player, false, () =>
 			{
 				StartCoroutine (GameControl.instance.ScaleNhieuPlayerPoker (listPlayersView));
+				vaobanxongchua = true;
 			});
 		}
 		else
@@ -422,20 +424,25 @@ public class LiengView : BaseAppScript
 
 		//===================================
 		// step 3: Hiển thị bài của người chơi và bài trên bàn
-		for (int i = 0; i < listPlayersView.Count; i++)
+		for (int i = 0; i < listPlayers.Count; i++)
 		{
+			PlayersViewScript plv = GetPlayerViewWithName (listPlayers [i].displayName);
+			if (plv == null)
+			{
+				continue;
+			}
 			if (listPlayers [i].displayName.Equals (AppConfig.ClientConfig.UserInfo.UNAME))
 			{
-				listPlayersView [i].CardHand.ResetCard (true);
-				listPlayersView [i].CardHand.SetBaiKhiKetNoiLai (AutoChooseCard.SortArrCard (listPlayers [i].cards), true);
-				listPlayersView [i].CardHand.SetTouchCardHand (true);
+				plv.CardHand.ResetCard (true);
+				plv.CardHand.SetBaiKhiKetNoiLai (AutoChooseCard.SortArrCard (listPlayers [i].cards), true);
+				plv.CardHand.SetTouchCardHand (true);
 				listBaiCuaMinh.Clear ();
 				listBaiCuaMinh.AddRange (listPlayers [i].cards);
 			}
 			else
 			{
-				listPlayersView [i].CardHand.MaxWidth = 390f;
-				listPlayersView [i].CardHand.SetBaiKhiKetNoiLai (listPlayers [i].cards, false);
+				plv.CardHand.MaxWidth = 390f;
+				plv.CardHand.SetBaiKhiKetNoiLai (listPlayers [i].cards, false);
 			}
 		}
 
@@ -689,10 +696,9 @@ public class LiengView : BaseAppScript
 				totalAg = (int)param [3];
 			}
 			PlayersViewScript pl = GetPlayerViewWithName (namePlayerDangDanh);
-			// pl is used here before the null check further down. If the name is unknown, the
-			// exception is swallowed by the catch below, and the turn does not move on.
-			PlayerPokerDisplay plspoker = pl.GetComponent<PlayerPokerDisplay> ();
-			ArrayChip arrchip = pl.GetComponentInChildren<ArrayChip> ();
+			// If the name is unknown, no bet is shown, and the turn still moves on.
+			PlayerPokerDisplay plspoker = pl != null ? pl.GetComponent<PlayerPokerDisplay> () : null;
+			ArrayChip arrchip = pl != null ? pl.GetComponentInChildren<ArrayChip> () : null;
 			if (plspoker != null)
 			{
 				if (mucCuocNguoiChoi == 0)
@@ -861,7 +867,6 @@ public class LiengView : BaseAppScript
 	[HandleUpdateEvent (EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
 	private void KetThucGameRoiGameMoiThoi (params object[] param)
 	{
-		totalAg = 0;
 		List<DataPlayer> listPlayers = (List<DataPlayer>)param [0];
 		StartCoroutine (KetThucGameHieuUng (listPlayers));
 	}
@@ -869,7 +874,9 @@ public class LiengView : BaseAppScript
 	IEnumerator KetThucGameHieuUng (List<DataPlayer> listPlayers)
 	{
 		// The pot chips must reach the dealer before they are split among the winners.
-		yield return BetChipInTable.instance.ThrowChipToDealer(totalAg);
+		int potTotal = totalAg;
+		totalAg = 0;
+		yield return BetChipInTable.instance.ThrowChipToDealer(potTotal);
 
 		// The result counts as a draw only when no listed player who is still seated has a
 		// non-zero tienBiTru. In a draw every such player is treated as a winner, and the chips go
@@ -944,8 +951,12 @@ public class LiengView : BaseAppScript
 		for (int i = 0; i < listPlayers.Count; i++)
 		{
 			// GetPlayerViewWithName can return null here when a player has left during the
-			// animation. The other loops check for that; this one does not.
+			// animation, and that player is skipped.
 			PlayersViewScript pl = GetPlayerViewWithName (listPlayers [i].displayName);
+			if (pl == null)
+			{
+				continue;
+			}
 			pl.HienTienVaHieuUngKhiKetThucGame(listPlayers[i].tienBiTru);
 			StartCoroutine (SetTienSmooth (pl, (int)listPlayers [i].moneyChip));
 		}
@@ -1026,6 +1037,8 @@ public class LiengView : BaseAppScript
 			GameControl.instance.cubeia.SetDataListenerGameTransportInGame (null);
 			GameControl.instance.cubeia.SetDataListenerLeaveTableInGame (null);
 			Controller.StopController ();
+			// With listeners detached no hand end can arrive, so the hand is treated as over.
+			isPlaying = false;
 			Invoke ("DelayOutTable", 1.5f);
 		}
 		else
@@ -1340,6 +1353,7 @@ public class LiengView : BaseAppScript
 		if (pl != null)
 		{
 			m += pl.money;
+			pl.money = m;
 			pl.SetTien (m);
 		}
 	}
