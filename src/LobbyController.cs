@@ -257,6 +257,7 @@ public class LobbyController : BaseAppController
                 }
                 SendInfoRef();
                 GameControl.instance.PushOneSignal();
+                GameControl.instance.numberMailInBanh = so_mail_chua_nhan;
                 // Opens the room only when the login did not come from GameControl and the bet
                 // list is already filled; otherwise the "ltv" reply opens it.
                 if (!GameConfig.isSendLoginFromGameControl && GameControl.instance.lItemBet.Count > 0)
