@@ -514,7 +514,7 @@ public class LobbyViewScript : BaseAppScript
         // Uses the cached texture when present; otherwise starts a download that Update polls each
         // frame and finishes.
         int avataID = int.Parse(AppConfig.ClientConfig.UserInfo.AVATAR_ID);
-        if (avataID != 0)
+        if (avataID > 0)
         {
             // A positive avatar ID past the length of ListAvata throws here.
             if (AppConfig.GameConfig.ListAvata[avataID - 1] != null)
