@@ -388,8 +388,11 @@ public class MauBinhViewScript :  BaseAppScript, IHasChanged
                     {
                         player.SetPlaying(true);
                     }
-                    // This overwrites the master's SetPlaying(true) with the ready flag.
-                    player.SetPlaying(listData[i].isReady);
+                    else
+                    {
+                        // Non-masters take the ready flag.
+                        player.SetPlaying(listData[i].isReady);
+                    }
                     player.cardMauBinh.Init();
                     player.gameObject.SetActive(false);
                     if (player.GetNamePlayer().Equals(AppConfig.ClientConfig.UserInfo.UNAME))
@@ -458,6 +461,7 @@ public class MauBinhViewScript :  BaseAppScript, IHasChanged
                 }
             }
         }
+        isAutoSo = false;
         isPlaying = true;
     }
 
@@ -749,6 +753,7 @@ public class MauBinhViewScript :  BaseAppScript, IHasChanged
             JackpotMoneyRequest();
         }
         batDauGameDuocChua = false;
+        isAutoSo = false;
         IsWait = 0;
         ListDataPlayerFinish.Clear();
         ListDataPlayerFinish.AddRange((List<DataPlayer>)param[0]);
@@ -1032,6 +1037,7 @@ public class MauBinhViewScript :  BaseAppScript, IHasChanged
         {
             // The server sends a delta; it is added to the shown balance.
             money = money + player.money;
+            player.money = money;
             player.SetTien(money);
         }
     }
@@ -1066,7 +1072,7 @@ public class MauBinhViewScript :  BaseAppScript, IHasChanged
         yield return new WaitForSeconds(0.5f);
         for (int j = 0; j < listThangThoat.Count; j++)
         {
-            if (listThangThoat[j].Equals(AppConfig.ClientConfig.UserInfo.UNAME))
+            if (listThangThoat[j].Equals(AppConfig.ClientConfig.UserInfo.UNAME) || listThangThoat[j].Equals(AppConfig.GameConfig.TableID.ToString()))
             {
                 GameControl.instance.cubeia.SetDataListenerServiceInGame(null);
                 GameControl.instance.cubeia.SetDataListenerGameTransportInGame(null);
@@ -1242,6 +1248,7 @@ public class MauBinhViewScript :  BaseAppScript, IHasChanged
         {
             Controller.OnHandleUIEvent("SoBaiRequest", playerMe.cardMauBinh.GetArrCardID());
         }
+        isAutoSo = false;
         SoundControl.instance.PlaySound("click");
     }
 
