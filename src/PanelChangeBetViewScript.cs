@@ -53,9 +53,11 @@ public class PanelChangeBetViewScript : BaseAppScript
 
         slider_bet.onValueChanged.AddListener(OnValueChangeBet);
 
-        // Setting 0 on a slider already at 0 does not raise onValueChanged, so bet can stay 0
-        // until the player moves the slider.
+        // Setting 0 on a slider already at 0 does not raise onValueChanged, so the handler is
+        // called directly to set bet from the first list entry.
         slider_bet.value = 0;
+        if (max_index_bet >= min_index_bet)
+            OnValueChangeBet(slider_bet.value);
     }
 
     /// <summary>
