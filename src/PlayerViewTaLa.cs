@@ -101,6 +101,11 @@ public class PlayerViewTaLa : MonoBehaviour {
         gameObject.name = _name;
         SetTien(this.money);
         SetVip(vip);
+        if (www != null)
+        {
+            www.Dispose();
+            www = null;
+        }
         indexAva = int.Parse(avatarid);
         if (indexAva != 0)
         {
