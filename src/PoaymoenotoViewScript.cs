@@ -688,7 +688,11 @@ public class PoaymoenotoViewScript:BaseAppScript
 	/// </summary>
 	private void SendSoMoSo()
 	{
-        DataItemPoaymoenote data = GetItemSoMoSoByCost();
+        DataItemPoaymoenote data = DicSoMoSoItem.ContainsKey(CurrentNetSoMoSo) ? GetItemSoMoSoByCost() : null;
+        if (data == null)
+        {
+            return;
+        }
         string Number = data.NumberSoMoSo;
         string Content = data.ContentSoMoSo;
         Debug.LogError(string.Empty + Content);
