@@ -545,23 +545,27 @@ public class PokerView : BaseAppScript
         }
 
 
-        // This pairs the server list and the view list by index. That is only correct when both
-        // have the same order and the views cover the whole list.
-        for (int j = 0; j < listPlayersView.Count; j++)
+        // Each server entry is matched to its seat view by name; entries without a view are skipped.
+        for (int j = 0; j < listPlayers.Count; j++)
         {
+            PlayersViewScript plv = GetPlayerViewWithName(listPlayers[j].displayName);
+            if (plv == null)
+            {
+                continue;
+            }
             if (listPlayers[j].displayName.Equals(AppConfig.ClientConfig.UserInfo.UNAME))
             {
-                listPlayersView[j].CardHand.ResetCard(true, false);
-				listPlayersView [j].CardHand.SetBaiKhiKetNoiLai(AutoChooseCard.SortArrCard (listPlayers [j].cards), true);
-				listPlayersView[j].CardHand.SetTouchCardHand(true);
+                plv.CardHand.ResetCard(true, false);
+				plv.CardHand.SetBaiKhiKetNoiLai(AutoChooseCard.SortArrCard (listPlayers [j].cards), true);
+				plv.CardHand.SetTouchCardHand(true);
 
                 listBaiCuaMinh.Clear();
                 listBaiCuaMinh.AddRange(listPlayers[j].cards);
             }
             else
             {
-                listPlayersView[j].CardHand.MaxWidth = 390f;
-				listPlayersView [j].CardHand.SetBaiKhiKetNoiLai(listPlayers [j].cards, false);
+                plv.CardHand.MaxWidth = 390f;
+				plv.CardHand.SetBaiKhiKetNoiLai(listPlayers [j].cards, false);
             }
         }
 
@@ -855,9 +859,9 @@ public class PokerView : BaseAppScript
 
             PlayersViewScript pl = GetPlayerViewWithName(namePlayerRequest);
 
-            PlayerPokerDisplay infoPoker = pl.GetComponent<PlayerPokerDisplay>();
+            PlayerPokerDisplay infoPoker = pl != null ? pl.GetComponent<PlayerPokerDisplay>() : null;
 
-            ArrayChip arrayChip = pl.GetComponentInChildren<ArrayChip>();
+            ArrayChip arrayChip = pl != null ? pl.GetComponentInChildren<ArrayChip>() : null;
 
             if (infoPoker != null)
             {
@@ -1099,8 +1103,6 @@ public class PokerView : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void KetThucGameRoiGameMoiThoi(params object[] param)
     {
-        totalAg = 0;
-
         List<DataPlayer> listPlayers = (List<DataPlayer>)param[0];
 
         tgGroup.SetAllTogglesOff();
@@ -1118,7 +1120,9 @@ public class PokerView : BaseAppScript
     {
         // Chips are first gathered to the dealer, and only after that are they paid out to
         // winners. Stacks are updated once MoveToWiner's wait has passed.
-        yield return BetChipInTable.instance.ThrowChipToDealer(totalAg);
+        int potTotal = totalAg;
+        totalAg = 0;
+        yield return BetChipInTable.instance.ThrowChipToDealer(potTotal);
 
         List<Transform> listWiner = new List<Transform>();
 
@@ -1228,6 +1232,10 @@ public class PokerView : BaseAppScript
         for (int i = 0; i < listPlayers.Count; i++)
         {
             PlayersViewScript pl = GetPlayerViewWithName(listPlayers[i].displayName);
+            if (pl == null)
+            {
+                continue;
+            }
             pl.HienTienVaHieuUngKhiKetThucGame(listPlayers[i].tienBiTru);
             StartCoroutine(SetTienSmooth(pl, (int)listPlayers[i].moneyChip));
         }
@@ -1334,6 +1342,9 @@ public class PokerView : BaseAppScript
             GameControl.instance.cubeia.SetDataListenerGameTransportInGame(null);
             GameControl.instance.cubeia.SetDataListenerLeaveTableInGame(null);
             Controller.StopController();
+
+            // With listeners detached no hand end can arrive, so the hand is treated as over.
+            isPlaying = false;
 
             Invoke("DelayOutTable", 1.5f);
 
@@ -1660,6 +1671,7 @@ public class PokerView : BaseAppScript
         if (pl != null)
         {
             money += pl.money;
+            pl.money = money;
             pl.SetTien(money);
         }
     }
