@@ -14,6 +14,7 @@ public class RegisterViewScript:BaseAppScript
 
     public Transform mainTf;
     public InputField inputName, inputPass, inputConfirmPass;
+    private Coroutine waitConnectCoroutine;
 
     #region BaseScript implementation
 
@@ -68,13 +69,19 @@ public class RegisterViewScript:BaseAppScript
                     // empty.
                     AppConfig.ClientConfig.UserInfo.UNAME = username.Trim();
                     AppConfig.ClientConfig.UserInfo.PASSWORD = pass.Trim();
-                    StopCoroutine(WaitConnect());
+                    if (waitConnectCoroutine != null) {
+                        StopCoroutine(waitConnectCoroutine);
+                        waitConnectCoroutine = null;
+                    }
                 }
                 }
             }
         } else {
             GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP , 4123);
-            StartCoroutine(WaitConnect());
+            if (waitConnectCoroutine != null) {
+                StopCoroutine(waitConnectCoroutine);
+            }
+            waitConnectCoroutine = StartCoroutine(WaitConnect());
         }
     }
 
