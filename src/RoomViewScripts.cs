@@ -181,7 +181,7 @@ public class RoomViewScripts : BaseAppScript
 
 			// The second pass runs k from 4 to Count - j. With 10 stakes that is 4..7, which fills
 			// the remaining slots with indices 4,5,6,7.
-			int l = 2;
+			int l = j;
 			for (int k = 4; k <= lTemp.Count - j; k++)
 			{
 				if (k < 8)
@@ -190,7 +190,8 @@ public class RoomViewScripts : BaseAppScript
 				}
 				else
 				{
-					GameControl.instance.lItemBet.Add(lTemp[7 + (l * 2)]);
+					GameControl.instance.lItemBet.Add(lTemp[7 + l]);
+					l++;
 				}
 			}
 		}
