@@ -423,15 +423,20 @@ public class SamView : BaseAppScript
         }
 
         //Chia bài trên tay
-        for (int i = 0; i < listPlayersView.Count; i++)
+        for (int i = 0; i < players.Count; i++)
         {
+            PlayersViewScript seatView = GetPlayerViewWithName(players[i].displayName);
+            if (seatView == null)
+            {
+                continue;
+            }
             if (players[i].displayName.Equals(AppConfig.ClientConfig.UserInfo.UNAME))
             {
-                listPlayersView[i].CardHand.ResetCard(true, false);
+                seatView.CardHand.ResetCard(true, false);
                 // Only the local hand is sorted before it is shown. Other players' cards are
                 // passed in the order the server sent them.
-                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(AutoChooseCardSam.SortArrCard(players[i].cards), true);
-                listPlayersView[i].CardHand.SetTouchCardHand(true);
+                seatView.CardHand.SetBaiKhiKetNoiLai(AutoChooseCardSam.SortArrCard(players[i].cards), true);
+                seatView.CardHand.SetTouchCardHand(true);
                 listBaiCuaMinh.Clear();
                 // The unsorted server array seeds the local copy. ChooseCard then gets it in that
                 // order.
@@ -440,11 +445,11 @@ public class SamView : BaseAppScript
             }
             else
             {
-                listPlayersView[i].CardHand.SetTouchCardHand(false);
-                listPlayersView[i].CardHand.MaxWidth = 300;
-                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(players[i].cards, false);
+                seatView.CardHand.SetTouchCardHand(false);
+                seatView.CardHand.MaxWidth = 300;
+                seatView.CardHand.SetBaiKhiKetNoiLai(players[i].cards, false);
             }
-            listPlayersView[i].NumCardHand = players[i].cards.Length;
+            seatView.NumCardHand = players[i].cards.Length;
         }
 
         PlayersViewScript DangDanh = GetPlayerViewWithName(CuaiGameDangChoi);
@@ -1370,6 +1375,7 @@ public class SamView : BaseAppScript
         {
             // The server value is added to the displayed balance rather than replacing it.
             tienMoi += p.money;
+            p.money = tienMoi;
             p.SetTien(tienMoi);
         }
     }
