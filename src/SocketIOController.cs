@@ -273,94 +273,93 @@ public class SocketIOController : MonoBehaviour
                 {
                     NotiViewButton button = new NotiViewButton();
                     JObject jObjButton = JObject.Parse(jArrButton[j].ToString());
-                    // Each optional button field is checked with ToString on the indexer, so the
-                    // key must still be present (a null token throws); only an empty value is
-                    // skipped.
-                    if (string.IsNullOrEmpty(jObjButton["type"].ToString()) == false)
+                    // Each optional button field is read through the indexer; a missing key or an
+                    // empty value is skipped.
+                    if (string.IsNullOrEmpty(jObjButton["type"]?.ToString()) == false)
                     {
                         button.type = jObjButton["type"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["pos"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["pos"]?.ToString()) == false)
                     {
                         button.pos.x = float.Parse(jObjButton["pos"][0].ToString());
                         button.pos.y = float.Parse(jObjButton["pos"][1].ToString());
                     }
-                    if (string.IsNullOrEmpty(jObjButton["showTextButton"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["showTextButton"]?.ToString()) == false)
                     {
                         button.showTextButton = bool.Parse(jObjButton["showTextButton"].ToString());
                     }
-                    if (string.IsNullOrEmpty(jObjButton["btn"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["btn"]?.ToString()) == false)
                     {
                         button.urlButton = jObjButton["btn"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["isClose"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["isClose"]?.ToString()) == false)
                     {
                         button.isClose = bool.Parse(jObjButton["isClose"].ToString());
                     }
-                    if (string.IsNullOrEmpty(jObjButton["amount"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["amount"]?.ToString()) == false)
                     {
                         button.amount = jObjButton["amount"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["itemID"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["itemID"]?.ToString()) == false)
                     {
                         button.itemID = jObjButton["itemID"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["value"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["value"]?.ToString()) == false)
                     {
                         button.value = jObjButton["value"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["cost"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["cost"]?.ToString()) == false)
                     {
                         button.cost = jObjButton["cost"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["bonus"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["bonus"]?.ToString()) == false)
                     {
                         button.bonus = jObjButton["bonus"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["suggestBet"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["suggestBet"]?.ToString()) == false)
                     {
                         button.suggestBet = int.Parse(jObjButton["suggestBet"].ToString());
                     }
-                    if (string.IsNullOrEmpty(jObjButton["arrSms"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["arrSms"]?.ToString()) == false)
                     {
                         JArray jArrSomoso = JArray.Parse(jObjButton["arrSms"].ToString());
                         button.arrSomos = new List<NotiViewButtonSomoso>();
                         for (int k = 0; k < jArrSomoso.Count; k++)
                         {
                             NotiViewButtonSomoso somoso = new NotiViewButtonSomoso();
-                            if (string.IsNullOrEmpty(jArrSomoso[k]["add"].ToString()) == false)
+                            if (string.IsNullOrEmpty(jArrSomoso[k]["add"]?.ToString()) == false)
                             {
                                 somoso.add = jArrSomoso[k]["add"].ToString();
                             }
-                            if (string.IsNullOrEmpty(jArrSomoso[k]["syntax"].ToString()) == false)
+                            if (string.IsNullOrEmpty(jArrSomoso[k]["syntax"]?.ToString()) == false)
                             {
                                 somoso.syntax = jArrSomoso[k]["syntax"].ToString();
                             }
-                            if (string.IsNullOrEmpty(jArrSomoso[k]["urlBtnSms"].ToString()) == false)
+                            if (string.IsNullOrEmpty(jArrSomoso[k]["urlBtnSms"]?.ToString()) == false)
                             {
                                 somoso.urlBtnSomoso = jArrSomoso[k]["urlBtnSms"].ToString();
                             }
                             button.arrSomos.Add(somoso);
                         }
                     }
-                    if (string.IsNullOrEmpty(jObjButton["urllink"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["urllink"]?.ToString()) == false)
                     {
                         button.urllink = jObjButton["urllink"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["isFull"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["isFull"]?.ToString()) == false)
                     {
                         button.isFull = bool.Parse(jObjButton["isFull"].ToString());
                     }
-                    if (string.IsNullOrEmpty(jObjButton["size"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["size"]?.ToString()) == false)
                     {
                         button.size.x = float.Parse(jObjButton["size"][0].ToString());
                         button.size.y = float.Parse(jObjButton["size"][1].ToString());
                     }
-                    if (string.IsNullOrEmpty(jObjButton["urlPopupSms"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["urlPopupSms"]?.ToString()) == false)
                     {
                         button.urlPopupSomoso = jObjButton["urlPopupSms"].ToString();
                     }
-                    if (string.IsNullOrEmpty(jObjButton["styleButton"].ToString()) == false)
+                    if (string.IsNullOrEmpty(jObjButton["styleButton"]?.ToString()) == false)
                     {
                         button.styleButton = int.Parse(jObjButton["styleButton"].ToString());
                     }
