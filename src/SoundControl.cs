@@ -96,10 +96,18 @@ public class SoundControl : MonoBehaviour
             AudioClip audio = (AudioClip)getSoundByName(soundName);
             if (audio != null)
             {
-                // PlayOneShot ignores the loop flag, so setting loop afterwards affects only a
-                // clip assigned to the source, not this one.
-                audioSource_1.PlayOneShot(audio);
-                audioSource_1.loop = isLoop;
+                // PlayOneShot ignores the loop flag, so a looping clip is assigned to the source
+                // and played from there instead.
+                if (isLoop)
+                {
+                    audioSource_1.clip = audio;
+                    audioSource_1.loop = true;
+                    audioSource_1.Play();
+                }
+                else
+                {
+                    audioSource_1.PlayOneShot(audio);
+                }
             }
         }
     }

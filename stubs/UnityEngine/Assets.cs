@@ -65,6 +65,8 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool isPlaying { get; private set; }
+		public AudioClip clip { get; set; }
+		public void Play() { isPlaying = clip != null; }
 		public void PlayOneShot(AudioClip clip) { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
 	}
