@@ -42,7 +42,7 @@ public class TLMNViewScript : BaseAppScript
     [SerializeField]
     private Toggle tg_auto_choose_card;
 
-    private bool isPlaying, batDauGameDuocChua, IsThoatBan;
+    private bool isPlaying, batDauGameDuocChua = true, IsThoatBan;
     private int nUser = 4;
     private string CaiDuaMaVuaDanh = string.Empty;
     private List<int[]> BaiTruocDo = new List<int[]>();
@@ -434,25 +434,31 @@ public class TLMNViewScript : BaseAppScript
             }
         }
         
-        // Seat views are matched to listPlayers by index, so this assumes the server sends players
-        // in the order the views were created. If there are more views than players, this throws.
+        // Seat views are matched to listPlayers by display name. A view with no matching entry is
+        // skipped.
         for (int i = 0; i < listPlayersView.Count; i++)
         {
+            string tenView = listPlayersView[i].GetNamePlayer();
+            int j = listPlayers.FindIndex(p => p.displayName.Equals(tenView));
+            if (j < 0)
+            {
+                continue;
+            }
             // For the local player's entry, the local hand and plMe are taken from this reconnect
             // data, replacing whatever was there before.
-            if (listPlayers[i].displayName.Equals(AppConfig.ClientConfig.UserInfo.UNAME))
+            if (listPlayers[j].displayName.Equals(AppConfig.ClientConfig.UserInfo.UNAME))
             {
                 listPlayersView[i].CardHand.ResetCard(true,false);
-                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(AutoChooseCard.SortArrCard(listPlayers[i].cards),true);
+                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(AutoChooseCard.SortArrCard(listPlayers[j].cards),true);
                 listPlayersView[i].CardHand.SetTouchCardHand(true);
                 listBaiCuaMinh.Clear();
-                listBaiCuaMinh.AddRange(listPlayers[i].cards);
+                listBaiCuaMinh.AddRange(listPlayers[j].cards);
                 plMe = listPlayersView[i];
             }
             else
             {
                 listPlayersView[i].CardHand.MaxWidth = 390;
-                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(listPlayers[i].cards,false);
+                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(listPlayers[j].cards,false);
             }
         }
 
@@ -526,7 +532,7 @@ public class TLMNViewScript : BaseAppScript
 
             // The table holds at most nUser seats, which is 4. A duplicate or surplus view is
             // destroyed as soon as it is created.
-            if (listPlayersView.Contains(pl) == false && listPlayersView.Count < nUser)
+            if (GetPlayerViewWithName(dataplayer.displayName) == null && listPlayersView.Count < nUser)
             {
                 listPlayersView.Add(pl);
             }
@@ -946,8 +952,8 @@ public class TLMNViewScript : BaseAppScript
                 pl.CardHand.SetCardKhiKetThucGame(listPlayer[i].cards, 0.1f);
 
                 // Only full 13-card hands are checked for an instant-win pattern. The first
-                // pattern found shows its label and ends the loop, so players later in the list do
-                // not get their cards or chips updated.
+                // pattern found for a player shows its label and skips that player's remaining
+                // checks.
                 if (listPlayer[i].cards.Length == 13)
                 {
                     bool temp = AutoChooseCard.LayRaSauDoi(listPlayer[i].cards);
@@ -955,21 +961,21 @@ public class TLMNViewScript : BaseAppScript
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = AppConfig.ClientConfig.Language.GetText("ingame_win_6doi");
-                        break;
+                        continue;
                     }
                     temp = AutoChooseCard.LayRaNamDoi(listPlayer[i].cards);
                     if (temp == true)
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = AppConfig.ClientConfig.Language.GetText("ingame_win_5doithong");
-                        break;
+                        continue;
                     }
                     temp = AutoChooseCard.LayRaTuQuyHai(listPlayer[i].cards);
                     if (temp == true)
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = AppConfig.ClientConfig.Language.GetText("ingame_win_tuquy_2");
-                        break;
+                        continue;
                     }
                 }
             }
@@ -1490,6 +1496,7 @@ public class TLMNViewScript : BaseAppScript
         {
             // The server sends a change in chips, not a total, so it is added to what is shown.
             tien += pl.money;
+            pl.money = tien;
             pl.SetTien(tien);
         }
     }
