@@ -22,6 +22,7 @@ public class Toast : MonoBehaviour
             txt.text = mess.Trim();
             gameObject.SetActive(true);
             // Alpha is reset to 0 so every fade-in starts fully transparent.
+            img.DOKill();
             img.color = new Color32(255, 255, 255, 0);
             img.DOFade(1, 0.2f).OnComplete(wait);
         }
@@ -47,6 +48,7 @@ public class Toast : MonoBehaviour
         {
             txt.text = msg.Trim();
             gameObject.SetActive(true);
+            img.DOKill();
             img.color = new Color32(255, 255, 255, 0);
             img.DOFade(1, 0.2f);
         }
