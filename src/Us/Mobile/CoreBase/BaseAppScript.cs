@@ -36,7 +36,7 @@ namespace Us.Mobile.CoreBase
                         // cannot keep growing.
                         if (GameControl.instance.timeToQuitGame < 93f)
                         {
-                            GameControl.instance.timeToQuitGame += Time.fixedDeltaTime;
+                            GameControl.instance.timeToQuitGame += Time.deltaTime;
                         }
 
                         // Past 90, the server gets an "autoExit" event and the client returns to
