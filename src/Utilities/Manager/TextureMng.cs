@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Listener;
 using System.IO;
 using Utilities.Custom;
+using System.Security.Cryptography;
 
 namespace Utilities.Manager {
 	/// <summary>
@@ -35,9 +36,8 @@ namespace Utilities.Manager {
 			}
 		}
 		private static IEnumerator ExecuteLoading(Task task){
-			string justFilename = Path.GetFileName (task.url);
-			// The disk cache is keyed by the last path segment of the URL.
-			string localName = Application.persistentDataPath + "/" +justFilename;
+			// The disk cache is keyed by a hash of the full URL.
+			string localName = CachePath (task.url);
 			IEnumerator task_exe;
 			if (File.Exists (localName)) {
 				task_exe = LoadTextureFromDisk (localName, task.observer);
@@ -115,17 +115,21 @@ namespace Utilities.Manager {
 			mRequestMng.Remove (hashcode);
 		}
 		private static void CacheAsFile(string url, Texture2D texture){
-			string filename = Path.GetFileName (url);
-			string localName = Application.persistentDataPath + "/" +filename;
+			string localName = CachePath (url);
 			// Always written as JPG, whatever format the image came in.
 			byte[] bytes = texture.EncodeToJPG ();
 			LogMng.Log (TAG, "size: " + texture.GetRawTextureData ().Length + ", " + bytes.Length);
 			File.WriteAllBytes (localName, bytes);
 		}
 		public static void ClearCacheUrl(string url){
-			string filename = Path.GetFileName (url);
-			string localName = Application.persistentDataPath + "/" +filename;
+			string localName = CachePath (url);
 			File.Delete (localName);
+		}
+		private static string CachePath(string url){
+			using (MD5 md5 = MD5.Create ()) {
+				byte[] hash = md5.ComputeHash (System.Text.Encoding.UTF8.GetBytes (url));
+				return Application.persistentDataPath + "/" + System.BitConverter.ToString (hash).Replace ("-", "");
+			}
 		}
 	}
 }
