@@ -38,6 +38,7 @@ public class VuaBaiViewScript : BaseAppScript {
     #region function:
     private GameObject objPreRank;
     private int index;
+    private int rankRequest;
 
     protected override void InitGameScriptInAwake()
     {		
@@ -133,6 +134,7 @@ public class VuaBaiViewScript : BaseAppScript {
             PopupAndLoadingScript.instance.ShowLoading();
             index = int.Parse(obj.name);
             listRank[index].Clear();
+            texture_avatas[index].Clear();
             indexItem = 0;
             item1 = null;
             if (www1 != null)
@@ -227,11 +229,23 @@ public class VuaBaiViewScript : BaseAppScript {
     /// </summary>
     IEnumerator LoadRank()
     {
+        int request = ++rankRequest;
         WWW www = new WWW(AppConfig.LinkFixed.url_dungsi[index]);
         yield return www;
-        JArray ArrData = JArray.Parse(www.text.Trim());
+        if (request != rankRequest)
+        {
+            yield break;
+        }
+        JArray ArrData = null;
+        try
+        {
+            ArrData = JArray.Parse(www.text.Trim());
+        }
+        catch (Exception)
+        {
+        }
         // An empty array leaves the list empty and only hides the loading indicator.
-        if (ArrData.Count <= 0)
+        if (ArrData == null || ArrData.Count <= 0)
         {
             PopupAndLoadingScript.instance.HideLoading();
             yield break;   
@@ -243,6 +257,10 @@ public class VuaBaiViewScript : BaseAppScript {
             LoadAssetBundle.LoadPrefab("prefabs", "ItemRank", delegate(GameObject objPre)
             {
                 objPreRank = objPre;
+                if (request != rankRequest)
+                {
+                    return;
+                }
                 for (int i = 0; i < ArrData.Count; i++)
                 {
                     ItemRankData item = new ItemRankData();
