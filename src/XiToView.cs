@@ -431,22 +431,26 @@ public class XiToView : BaseAppScript
                 }
             }
         }
-        for (int i = 0; i < listPlayersView.Count; i++)
+        for (int i = 0; i < listPlayer.Count; i++)
         {
-            // listPlayer is read at the same index as listPlayersView, so it must list the same
-            // players in the same order and have at least as many entries.
+            // Each server entry is matched to its seat view by name; entries without a view are skipped.
+            PlayersViewScript plv = GetPlayerViewWithName(listPlayer[i].displayName);
+            if (plv == null)
+            {
+                continue;
+            }
             if (listPlayer[i].displayName.Equals(AppConfig.ClientConfig.UserInfo.UNAME))
             {
-                listPlayersView[i].CardHand.ResetCard(true);
-                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(AutoChooseCard.SortArrCard(listPlayer[i].cards), true);
-                listPlayersView[i].CardHand.SetTouchCardHand(true);
+                plv.CardHand.ResetCard(true);
+                plv.CardHand.SetBaiKhiKetNoiLai(AutoChooseCard.SortArrCard(listPlayer[i].cards), true);
+                plv.CardHand.SetTouchCardHand(true);
                 listBaiCuaMinh.Clear();
                 listBaiCuaMinh.AddRange(listPlayer[i].cards);
             }
             else
             {
-                listPlayersView[i].CardHand.MaxWidth = 390;
-                listPlayersView[i].CardHand.SetBaiKhiKetNoiLai(listPlayer[i].cards, false);
+                plv.CardHand.MaxWidth = 390;
+                plv.CardHand.SetBaiKhiKetNoiLai(listPlayer[i].cards, false);
             }
         }
         PlayersViewScript pl = GetPlayerViewWithName(turnName);
@@ -778,8 +782,8 @@ public class XiToView : BaseAppScript
         }
         // luu y neu vua danh la done thi se luu CaiDuaMaVuaDanh
         PlayersViewScript objCurrPlayer = GetPlayerViewWithName(currTurn);
-        PlayerPokerDisplay temp = objCurrPlayer.GetComponent<PlayerPokerDisplay>();
-        ArrayChip tempArray = objCurrPlayer.GetComponentInChildren<ArrayChip>();
+        PlayerPokerDisplay temp = objCurrPlayer != null ? objCurrPlayer.GetComponent<PlayerPokerDisplay>() : null;
+        ArrayChip tempArray = objCurrPlayer != null ? objCurrPlayer.GetComponentInChildren<ArrayChip>() : null;
         if (temp != null)
         {
             // An action of 0 is a fold, and every positive action is a stake. The count of folds
@@ -1075,14 +1079,15 @@ public class XiToView : BaseAppScript
     void KetThucGameRoiGameMoiThoi(params object[] param)
     {
         batDauGameDuocChua = false;
-        totalAg = 0;
         List<DataPlayer> listPlayers = (List<DataPlayer>)param[0];
         StartCoroutine(KetThucGameHieuUng(listPlayers));
     }
     IEnumerator KetThucGameHieuUng(List<DataPlayer> listPlayers)
     {
         // gom tien ve 1 coi
-        yield return (BetChipInTable.instance.ThrowChipToDealer(totalAg));
+        int potTotal = totalAg;
+        totalAg = 0;
+        yield return (BetChipInTable.instance.ThrowChipToDealer(potTotal));
         bool hoabai = true;
         List<Transform> listWiner = new List<Transform>();
         // kiem tra xem co winner nao
@@ -1174,6 +1179,10 @@ public class XiToView : BaseAppScript
         for (int i = 0; i < listPlayers.Count; i++)
         {
             PlayersViewScript pl = GetPlayerViewWithName(listPlayers[i].displayName);
+            if (pl == null)
+            {
+                continue;
+            }
             // The win or loss for each player is shown before their balance starts easing toward
             // the server value.
             pl.HienTienVaHieuUngKhiKetThucGame(listPlayers[i].tienBiTru);
@@ -1253,6 +1262,8 @@ public class XiToView : BaseAppScript
             GameControl.instance.cubeia.SetDataListenerGameTransportInGame(null);
             GameControl.instance.cubeia.SetDataListenerLeaveTableInGame(null);
             Controller.StopController();
+            // With listeners detached no hand end can arrive, so the hand is treated as over.
+            isPlaying = false;
             Invoke("DelayOutTable", 1.5f);
         }
         else
@@ -1578,9 +1589,9 @@ public class XiToView : BaseAppScript
         long money = (long)param[1];
         if (pl != null)
         {
-            // The amount is added to the balance on screen only. pl.money itself is not changed
-            // here.
+            // The amount is added to the stored money and to the balance on screen.
             money += pl.money;
+            pl.money = money;
             pl.SetTien(money);
         }
     }
