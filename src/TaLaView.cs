@@ -1133,9 +1133,10 @@ public class TaLaView : BaseAppScript, IHasChanged
         if (_player != null)
         {
             _player.HienTienBiTruHoacDuocCong(add);
-            // add is the amount received. The displayed balance becomes the stored money plus add,
-            // but _player.money itself is not updated here.
+            // add is the amount received. The stored money and the displayed balance both become
+            // the stored money plus add.
             add += _player.money;
+            _player.money = add;
             _player.SetTien(add);
         }
     }
