@@ -1476,6 +1476,7 @@ public class XocDiaView : BaseAppScript
         if (p != null)
         {
             tienthang += p.money;
+            p.money = tienthang;
             p.SetTien(tienthang);
         }
     }
