@@ -122,6 +122,11 @@ public class PlayersViewScript : MonoBehaviour {
         {
             if(AppConfig.GameConfig.ListAvata[indexAva - 1] != null)
             {
+                if (www != null)
+                {
+                    www.Dispose();
+                    www = null;
+                }
                 avatarImg.texture = AppConfig.GameConfig.ListAvata[indexAva - 1];
             }
             else
