@@ -118,6 +118,19 @@ public class PokerLiengXiToTests
 	}
 
 	[Fact]
+	public void PokerTableClosedDuringAHandGoesBackToTheRoom()
+	{
+		using var p = play = new Play();
+		play.LogIn("tester1", 1000, 0);
+		play.EnterRoom("8008");
+		play.Game(new { evt = "stable", data = new { M = 100, Id = 7, ArrP = new[] { P("bob", 5200), P("tester1", 1000) } } });
+		play.JoinTable("poker");
+		G(new { evt = "lc", Arr = new[] { 13, 26 }, Dealer = "bob" }, "A♠", "A♣");
+		play.Game(new { evt = "ltable", Name = "7" });
+		Assert.True(play.Until(() => Play.Loaded("room") && !Play.Loaded("poker")), "not back in the room");
+	}
+
+	[Fact]
 	public void LiengTableTwoRoundsThenLeave()
 	{
 		using var p = play = new Play();
@@ -147,6 +160,16 @@ public class PokerLiengXiToTests
 		Tap("LiengView", "ClickUpBai", "bd");
 		G(new { evt = "finish", data = new[] { R("tester1", 800, 2200, 0, 10, 23, 11), R("bob", -700, 4000, 0, 5, 18, 30), R("dave", -100, 2800, 0, 7, 8, 9) } }, "Ảnh", "2.200");
 		Rest("LiengView", "lieng", new { evt = "setting", data = new { M = 200, AG = 2000 } }, "3.200");
+	}
+
+	[Fact]
+	public void LiengJoinedWhilePlayingIsDealtTheNextHand()
+	{
+		using var p = play = new Play();
+		JoinWhilePlaying("8010", "lieng", new { evt = "vtable", data = new { M = 100, Id = 7, ArrP = new[] { P("bob", 4800), P("carol", 2800) } } },
+			new { evt = "finish", data = new[] { R("bob", 200, 5000, 0, 10, 23, 36), R("carol", -200, 2600, 0, 5, 18, 30) } }, "5.000", "2.600");
+		play.Run(4);
+		G(new { evt = "lc", Arr = new[] { 1, 2, 3 }, Dealer = "bob" }, "2♠", "3♠", "4♠");
 	}
 
 	static void TapCard(int index) => Play.Find<XiToView>().listPlayersView.First(p => p.GetNamePlayer() == "tester1").CardHand.listCardHand[index].GetComponent<Button>().onClick.Invoke();

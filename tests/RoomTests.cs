@@ -32,6 +32,19 @@ public class RoomTests
 	}
 
 	[Fact]
+	public void ThirteenStakesAreEachListedOnce()
+	{
+		using var play = new Play();
+		play.LogIn();
+		play.Do("tap LobbyViewScript.ClickItemGame 8005 127.0.0.1");
+		play.ExpectEvt("selectG");
+		play.Service(new { evt = "ltv", data = Enumerable.Range(1, 13).Select(i => new { mark = i * 100, ag = i * 1000, condition = 0, currplay = 0 }) });
+		Assert.True(play.Until(() => Play.Loaded("room")), "room not loaded");
+		play.Run(0.2f);
+		Assert.Equal(Enumerable.Range(1, 13).Select(i => (long)i * 100), GameControl.instance.lItemBet.Select(b => b.Mark).OrderBy(m => m));
+	}
+
+	[Fact]
 	public void CreateTableThenChangeBetAtIt()
 	{
 		using var play = new Play();
@@ -40,6 +53,11 @@ public class RoomTests
 		play.Do("tap RoomViewScripts.OnClickCreateTable");
 		Assert.True(play.Until(() => Play.Loaded("create_table")), "create_table not loaded");
 		play.Run(0.2f);
+		// OK with the sliders untouched asks for the lowest stake and two seats.
+		play.Do("tap CreateTableViewScript.OnClickOk");
+		JObject untouched = play.Expect(p => (string)p["type"] == "CreateTableRequestPacket");
+		Assert.Equal(2, (int)untouched["seats"]);
+		Assert.Equal("AAAAZA==", (string)untouched["parameters"].First(x => (string)x["key"] == "Mark")["value"]);
 		play.Do("tap CreateTableViewScript.OnClickAddBet");
 		play.Do("tap CreateTableViewScript.OnClickAddUser");
 		play.Do("tap CreateTableViewScript.OnClickOk");
@@ -56,6 +74,8 @@ public class RoomTests
 		play.Do("tap SettingViewScript.OnClickChangeBet");
 		Assert.True(play.Until(() => Play.Loaded("change_bet")), "change_bet not loaded");
 		play.Run(0.2f);
+		play.Do("tap PanelChangeBetViewScript.OnClickOk");
+		Assert.Equal(100, (int)play.ExpectEvt("setting")["M"]);
 		play.Do("tap PanelChangeBetViewScript.OnClickAddBet");
 		play.Do("tap PanelChangeBetViewScript.OnClickOk");
 		JObject change = play.ExpectEvt("setting");

@@ -30,9 +30,8 @@ public class ShopTests
 
 	static JObject NewsButton(string type, int suggestBet = 0, string link = "")
 	{
+		// Keys a button does not use are left out.
 		var b = new JObject();
-		foreach (string k in "pos showTextButton isClose amount itemID value cost bonus arrSms isFull size urlPopupSms styleButton".Split(' '))
-			b[k] = "";
 		b["type"] = type;
 		b["btn"] = "http://127.0.0.1:8080/news/btn.png";
 		b["suggestBet"] = suggestBet;

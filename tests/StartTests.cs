@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,6 +20,19 @@ public class StartTests
 		Assert.Contains("tester1", play.Screen);
 		Assert.Contains("123.456", play.Screen);
 		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AFailedFirstConfigFetchIsTriedAgain()
+	{
+		string www = Path.Combine(AppContext.BaseDirectory, "www"), late = Path.Combine(www, "config_links_late.json");
+		File.Delete(late);
+		using var play = new Play("config_links_late.json");
+		FieldInfo request = typeof(GameControl).GetField("www", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True(play.Until(() => !string.IsNullOrEmpty((request.GetValue(GameControl.instance) as WWW)?.error)), "the first fetch did not fail");
+		File.Copy(Path.Combine(www, "config_links.json"), late);
+		try { Assert.True(play.Until(() => GameControl.instance.isLoadedConfig), "config not loaded"); }
+		finally { File.Delete(late); }
 	}
 }
 

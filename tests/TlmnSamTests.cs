@@ -40,6 +40,15 @@ public class TlmnSamTests
 	int[] Sent(string evt) => play.ExpectEvt(evt)["Arr"].ToObject<int[]>();
 
 	[Fact]
+	public void TheHostStartsTheFirstGame()
+	{
+		using var p = play = new Play();
+		Join("8005", "tlmn", new { evt = "ctable", data = new { M = 100, Id = 7, ArrP = new[] { P("tester1", 500000), P("bob", 300000, true) } } }, "bob");
+		play.Do("tap TLMNViewScript.ClickBatDau");
+		play.ExpectEvt("sgame");
+	}
+
+	[Fact]
 	public void TienLenTableTwoRoundsThenLeave()
 	{
 		using var p = play = new Play();
