@@ -583,7 +583,7 @@ public class GameControl : MonoBehaviour {
         {
 			if(!cubeia.isConnected ()){
 				if(countReconnectAfterUnpaused < 6){
-						cubeia.Connect (AppConfig.GameConfig.IP, 4123);
+						cubeia.Connect (AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
 						countReconnectAfterUnpaused++;
 						StartCoroutine (ConnectNetwork ());
 					}else{

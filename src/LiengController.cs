@@ -82,7 +82,7 @@ public class LiengController : BaseAppController
         {
             // When disconnected, a reconnect is started and the view is told to wait; no leave
             // packet is sent on this path.
-            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

@@ -1306,7 +1306,7 @@ public class LiengView : BaseAppScript
 			// to retry. Once connected, the leave request is sent and the counter resets.
 			if (countWaitToLeaveTable < 4)
 			{
-				GameControl.instance.cubeia.Connect (AppConfig.GameConfig.IP, 4123);
+				GameControl.instance.cubeia.Connect (AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
 				countWaitToLeaveTable++;
 				StartCoroutine (WaitConnect ());
 			}

@@ -69,7 +69,7 @@ public class LobbyController : BaseAppController
             {
                 GameConfig.IP = Ip;
                 Debug.LogError("Id " + id + " Ip " + Ip + " OPERATOR_ID " + OperatorId);
-                GameControl.instance.cubeia.Connect(GameConfig.IP, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.IP, GameConfig.PORT);
 
                 View.OnUpdateView("SendLogout");
             }

@@ -328,7 +328,7 @@ public class LobbyViewScript : BaseAppScript
             // to retry.
             if (countLogout < 4)
             {
-                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
                 StartCoroutine(IEWaitToSendLogout());
 
                 countLogout++;
@@ -391,7 +391,7 @@ public class LobbyViewScript : BaseAppScript
             // four times, before the retry popup is shown and the counter resets.
             if (countReconnect1 < 4)
             {
-                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
                 StartCoroutine(IEWaitConnect());
                 countReconnect1++;
             }

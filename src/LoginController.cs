@@ -112,7 +112,7 @@ public class LoginController : BaseAppController
 
 				GameConfig.IP = ip;
 				Debug.LogError("ip " + GameConfig.IP);
-				GameControl.instance.cubeia.Connect(GameConfig.IP, 4123);
+				GameControl.instance.cubeia.Connect(GameConfig.IP, GameConfig.PORT);
 				View.OnUpdateView("StartWait");
 			}
 		}

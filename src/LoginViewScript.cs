@@ -188,7 +188,7 @@ public class LoginViewScript : BaseAppScript
 					{
 						if (!GameControl.instance.cubeia.isConnected ()) 
 						{
-							GameControl.instance.cubeia.Connect (GameConfig.IP, 4123);
+							GameControl.instance.cubeia.Connect (GameConfig.IP, GameConfig.PORT);
 						} 
 						else 
 						{

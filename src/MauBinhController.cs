@@ -447,7 +447,7 @@ public class MauBinhController : BaseAppController
 			// When disconnected, the leave request is not queued. The client only starts
 			// reconnecting and tells the view to wait, so the leave must be requested again once
 			// connected.
-			GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123 );
+			GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             this.View.OnUpdateView("WaitConnectToLeaveTable");
 		}
 	}

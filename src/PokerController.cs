@@ -59,7 +59,7 @@ public class PokerController : BaseAppController {
             GameControl.instance.cubeia.sendPacket (send);
         } else {
             // The port is fixed here rather than read from AppConfig.
-            GameControl.instance.cubeia.Connect (AppConfig.GameConfig.IP, 4123);
+            GameControl.instance.cubeia.Connect (AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             View.OnUpdateView ("WaitConnectToLeaveTable");
         }
 

@@ -1623,7 +1623,7 @@ public class PokerView : BaseAppScript
         {
             if (countWaitToLeaveTable < 4)
             {
-                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
                 countWaitToLeaveTable++;
                 StartCoroutine(WaitConnect());
             }

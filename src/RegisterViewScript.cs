@@ -77,7 +77,7 @@ public class RegisterViewScript:BaseAppScript
                 }
             }
         } else {
-            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP , 4123);
+            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             if (waitConnectCoroutine != null) {
                 StopCoroutine(waitConnectCoroutine);
             }

@@ -380,7 +380,7 @@ public class RoomViewScripts : BaseAppScript
 		{
 			if (countReconnect1 < 4)
 			{
-				GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+				GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
 				StartCoroutine(IEWaitConnect(obj));
 				countReconnect1++;
 			}

@@ -123,7 +123,7 @@ public class SamController : BaseAppController
         }
         else
         {
-            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

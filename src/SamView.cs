@@ -1338,7 +1338,7 @@ public class SamView : BaseAppScript
         {
             if (countWaitToLeaveTable < 4)
             {
-                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
                 countWaitToLeaveTable++;
                 StartCoroutine(WaitConnect());
             }

@@ -106,7 +106,7 @@ public class TLMNController : BaseAppController
             // With no connection, the leave request is not queued; the client only starts
             // reconnecting on port 4123 and tells the view to wait, and the leave has to be sent
             // again later.
-            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

@@ -1458,7 +1458,7 @@ public class TLMNViewScript : BaseAppScript
         {
             if(countWaitToLeaveTable < 4)
             {
-                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
                 countWaitToLeaveTable++;
                 StartCoroutine(WaitConnect());
             }

@@ -175,7 +175,7 @@ public class TaLaController : BaseAppController
         }
         else
         {
-            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

@@ -1093,7 +1093,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			// whether to retry. The counter resets on success or once the limit is hit.
 			if (countWaitToLeaveTable < 4)
 			{
-				GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+				GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
 				countWaitToLeaveTable++;
 				StartCoroutine(WaitConnect());
 			}

@@ -74,7 +74,7 @@ public class XiToController : BaseAppController
         }
         else
         {
-            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             this.View.OnUpdateView("WaitConnectToLeaveTable", new object[] { });
         }
     }

@@ -1548,7 +1548,7 @@ public class XiToView : BaseAppScript
             // resets and the user is asked whether to retry.
             if (countWaitToLeaveTable < 4)
             {
-                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+                GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
                 countWaitToLeaveTable++;
                 StartCoroutine(WaitConnect());
             }

@@ -86,7 +86,7 @@ namespace Us.Mobile.CoreBase
             // Starts a new connection attempt at once, then checks reachability after one second.
             // If offline, isDisconnected stays true, so no further attempt starts until the popup
             // is dismissed.
-            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, 4123);
+            GameControl.instance.cubeia.Connect(AppConfig.GameConfig.IP, AppConfig.GameConfig.PORT);
             PopupAndLoadingScript.instance.toast.ShowReconnect("Đang kết nối lại...");
             yield return new WaitForSeconds(1);
             if (Application.internetReachability == NetworkReachability.NotReachable)
