@@ -61,14 +61,14 @@ public class CreateTableViewScript : BaseAppScript
         // must parse as an integer.
         switch (int.Parse(AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID))
         {
-            case 8008:
-            case 8013:
-            case 8027:
+            case AppConfig.DefineGameID.POKER:
+            case AppConfig.DefineGameID.XOCDIA:
+            case AppConfig.DefineGameID.MINIDICE:
                 nuser = 9;
                 break;
-            case 8010:
-            case 8002:
-            case 8003:
+            case AppConfig.DefineGameID.LIENG:
+            case AppConfig.DefineGameID.BACAY:
+            case AppConfig.DefineGameID.XITO:
                 nuser = 5;
                 break;
             default:

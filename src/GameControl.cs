@@ -340,7 +340,7 @@ public class GameControl : MonoBehaviour {
 				WWWForm form = new WWWForm ();
 				form.AddField ("bundleID", Application.identifier);
 				form.AddField ("version", Application.version);
-				form.AddField ("operatorID", 5200);
+				form.AddField ("operatorID", AppConfig.GameConfig.OPERATOR_ID);
 				form.AddField ("publisher", AppConfig.GameConfig.PUBLISHER);
 				form.AddField ("os", Application.platform.ToString());
 				www = null;
@@ -486,7 +486,7 @@ public class GameControl : MonoBehaviour {
 		jInfoLogin["Signid"] = "SIGN_ID_PLACEHOLDER";
 		loginRequest.user = jInfoLogin.ToString ();
 		loginRequest.password = AppConfig.ClientConfig.UserInfo.PASSWORD;
-		loginRequest.operatorid = 5200;
+		loginRequest.operatorid = AppConfig.GameConfig.OPERATOR_ID;
 		// The login packet is sent only while connected. Otherwise nothing is sent and nothing
 		// retries from here.
 		if (cubeia.isConnected())
@@ -906,7 +906,7 @@ public class GameControl : MonoBehaviour {
         // already been moved.
         switch(int.Parse(AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID))
         {
-			case 8005:
+			case AppConfig.DefineGameID.TIENLEN:
 				InitInfoPlayer_TLMN(list);
 				// The empty seat markers stay visible only when this is the master alone at the
 				// table in play type 1. In every other case they are hidden.
@@ -921,7 +921,7 @@ public class GameControl : MonoBehaviour {
 					}
 				}
 				break;
-			case 8012:
+			case AppConfig.DefineGameID.SAM:
 				InitInfoPlayer_Sam(list);
 				if(AppConfig.GameConfig.TYPE_PLAY_GAME == 1 && isMaster && list.Count == 1)
 				{
@@ -934,11 +934,11 @@ public class GameControl : MonoBehaviour {
 					}
 				}
 				break;
-			case 8008:
-			case 8010:
+			case AppConfig.DefineGameID.POKER:
+			case AppConfig.DefineGameID.LIENG:
 				InitInfoPlayer_Poker(list);
 				break;
-			case 8003:
+			case AppConfig.DefineGameID.XITO:
 				InitInfoPlayer_XiTo(list);
 				Debug.LogError("set ne");
                 break;

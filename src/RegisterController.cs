@@ -38,7 +38,7 @@ public class RegisterController : BaseAppController {
         LoginRequestPacket request = new LoginRequestPacket();
         request.user = json.ToString();
         request.password = pass;
-        request.operatorid = 5200;
+        request.operatorid = AppConfig.GameConfig.OPERATOR_ID;
         GameControl.instance.cubeia.sendPacket(request);
     }
 

@@ -361,45 +361,45 @@ public class RoomController : BaseAppController
             // leave the card type as it was.
             switch (id_game)
             {
-                case 8002:
+                case AppConfig.DefineGameID.BACAY:
                     Card.setCardType(0);
                     break;
-                case 8003:
+                case AppConfig.DefineGameID.XITO:
                     Card.setCardType(69);
                     LoadAssetBundle.LoadScene("xito", "xito", null, 0.01f);
                     break;
-                case 8004:
+                case AppConfig.DefineGameID.BINH:
                     Card.setCardType(99);
                     LoadAssetBundle.LoadScene("maubinh", "maubinh", null, 0.01f);
                     break;
-                case 8005:
+                case AppConfig.DefineGameID.TIENLEN:
                     Card.setCardType(1);
                     LoadAssetBundle.LoadScene("tlmn", "tlmn", null, 0.01f);
                     break;
-                case 8006:
+                case AppConfig.DefineGameID.TALA:
                     Card.setCardType(0);
                     LoadAssetBundle.LoadScene("tala", "tala", null, 0.01f);
                     break;
-                case 8007:
+                case AppConfig.DefineGameID.CHAN:
                     break;
-                case 8008:
+                case AppConfig.DefineGameID.POKER:
                     Card.setCardType(99);
                     LoadAssetBundle.LoadScene("poker", "poker", null, 0.01f);
                     break;
-                case 8010:
+                case AppConfig.DefineGameID.LIENG:
                     Card.setCardType(99);
                     LoadAssetBundle.LoadScene("lieng", "lieng", null, 0.01f);
                     break;
-                case 8011:
+                case AppConfig.DefineGameID.GATE:
                     break;
-                case 8012:
+                case AppConfig.DefineGameID.SAM:
                     Card.setCardType(1);
                     LoadAssetBundle.LoadScene("sam", "sam", null, 0.01f);
                     break;
-                case 8013:
+                case AppConfig.DefineGameID.XOCDIA:
                     LoadAssetBundle.LoadScene("xocdia", "xocdia", null, 0.01f);
                     break;
-                case 8027:
+                case AppConfig.DefineGameID.MINIDICE:
                     LoadAssetBundle.LoadScene("mini_dice", "mini_dice", null, 0.01f);
                     break;
             }

@@ -203,8 +203,8 @@ public class RoomViewScripts : BaseAppScript
 		// For these two games the hint marks the first stake in display order whose mark is below
 		// the balance. Because the low stakes come first, that is usually the cheapest affordable
 		// stake.
-		if (int.Parse(AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID) == 8013 
-			|| int.Parse(AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID) == 8027)
+		if (int.Parse(AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID) == AppConfig.DefineGameID.XOCDIA 
+			|| int.Parse(AppConfig.ClientConfig.UserInfo.CURRENT_GAME_ID) == AppConfig.DefineGameID.MINIDICE)
 		{
 			for (int i = 0; i < GameControl.instance.lItemBet.Count; i++)
 			{
