@@ -270,7 +270,7 @@ public class BetChipInTable : MonoBehaviour
         }
         // số bước 10 
         float offSet = Mathf.Abs(currChip - money);
-        float percent = (float)offSet / 10F;
+        float percent = offSet / 10F;
         int temp = currChip;
 
         if (bigger == true)

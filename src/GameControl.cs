@@ -697,7 +697,7 @@ public class GameControl : MonoBehaviour {
 			string strData = jsonService["data"].ToString();
 			bool isWrong = IsShowAlertWithString(strData);
 			if(!isWrong){
-				PopupAndLoadingScript.instance.alert.SetAlert(strData.ToString());
+				PopupAndLoadingScript.instance.alert.SetAlert(strData);
 			}
 		}
 		// Only the first matching scene gets the packet, checked in this order: login, lobby,

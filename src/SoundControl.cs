@@ -93,7 +93,7 @@ public class SoundControl : MonoBehaviour
         // Muted sound skips lookup entirely; nothing is queued to play later.
         if (AppConfig.SettingConfig.IsSound == true)
         {
-            AudioClip audio = (AudioClip)getSoundByName(soundName);
+            AudioClip audio = getSoundByName(soundName);
             if (audio != null)
             {
                 // PlayOneShot ignores the loop flag, so a looping clip is assigned to the source
