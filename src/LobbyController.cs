@@ -123,7 +123,7 @@ public class LobbyController : BaseAppController
         // The login payload is JSON carried in the packet's user field.
         lolo.user = jsLogin.ToString();
         lolo.password = ClientConfig.UserInfo.PASSWORD;
-        lolo.operatorid = AppConfig.GameConfig.OPERATOR_ID;
+        lolo.operatorid = GameConfig.OPERATOR_ID;
 
         GameConfig.isSendLoginFromGameControl = false;
         GameControl.instance.cubeia.sendPacket(lolo);

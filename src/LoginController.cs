@@ -90,7 +90,7 @@ public class LoginController : BaseAppController
 				jsonBoby["Signid"] = "SIGN_KEY_PLACEHOLDER";
 				loginRequest.user = jsonBoby.ToString();
 				loginRequest.password = ClientConfig.UserInfo.PASSWORD;
-				loginRequest.operatorid = AppConfig.GameConfig.OPERATOR_ID;
+				loginRequest.operatorid = GameConfig.OPERATOR_ID;
 				SocketIOController.instance.timeSendLoginPackage = Time.realtimeSinceStartup;
 				Debug.LogError ("SendLoginRequest===> " + loginRequest.ToString());
 
