@@ -126,7 +126,7 @@ public class HandStrength : MonoBehaviour {
 			}else if (listValue [0] <= 9 && listValue [1] == 14
 				||(listValue [0] == 9 && listValue [1] == 12)
 				||(listValue [0] == 9 && listValue [1] == 10)
-				||(listValue [0] == 7 && (listValue [1] == 9 || listValue [1] == 9))
+				||(listValue [0] == 7 && (listValue [1] == 8 || listValue [1] == 9))
 				||(listValue [0] == 6 && listValue [1] == 7)
 			) {
 				return 4;
@@ -471,15 +471,22 @@ public class HandStrength : MonoBehaviour {
 			c.id = GetValue (card.id);
 			c.isCardHand = card.isCardHand;
 			transformArrCardHand.Add (c);
+			// The ace also counts as 1, so ace to five is a straight too.
+			if (c.id == 14) {
+				CardHandStrengthEntity low = new CardHandStrengthEntity ();
+				low.id = 1;
+				low.isCardHand = card.isCardHand;
+				transformArrCardHand.Add (low);
+			}
 		}
 		List<CardHandStrengthEntity> sortArrCardHand = transformArrCardHand.OrderBy (o => o.id).ToList ();
 		foreach (CardHandStrengthEntity card in sortArrCardHand) {
 			Debug.LogError ("them quan bai:" + card.id);
 		}
 		// This sums the top five ranks after sorting. The total is 60 only for 10+11+12+13+14,
-		// which is what sets isFlushWin. With fewer than five cards the start index goes negative
-		// and the indexer throws.
-		for (int i = sortArrCardHand.Count - 5; i < sortArrCardHand.Count; i++) {
+		// when the ranks are distinct, which is what sets isFlushWin; fewer than five cards never
+		// reach it. With more than one suit, the flush suit's cards are checked again below.
+		for (int i = Mathf.Max (0, sortArrCardHand.Count - 5); i < sortArrCardHand.Count; i++) {
 			sumFlushCheck += sortArrCardHand [i].id;
 		}
 		if (sumFlushCheck == 60) {
@@ -503,8 +510,8 @@ public class HandStrength : MonoBehaviour {
 				Debug.LogError ("thang " + sortArrCardHand [i].id + " nay la thang dau tien " + listIndex);
 			}
 			// When a rank repeats, a hole card replaces the board card in the current run. This
-			// lets CheckTrashHand see that the straight uses a player's card. A repeated board
-			// card is skipped with continue, so the consecutive check is never reached for it.
+			// lets CheckTrashHand see that the straight uses a player's card. Either way the
+			// repeated card is skipped with continue, so the consecutive check is never reached for it.
 			if (sortArrCardHand [i].id == sortArrCardHand [i - 1].id) {
 				if (sortArrCardHand [i - 1].isCardHand) {
 					cards [listIndex].Remove (sortArrCardHand [i]);
@@ -513,6 +520,7 @@ public class HandStrength : MonoBehaviour {
 					continue;
 				}
 				Debug.LogError ("trung hop r, bo qua thang" + sortArrCardHand [i - 1].id + " nay di, mang hien tai la: " + listIndex);
+				continue;
 			}
 			if (sortArrCardHand [i].id - 1 == sortArrCardHand [i - 1].id) {
 				cards [listIndex].Add (sortArrCardHand [i - 1]);
@@ -546,7 +554,7 @@ public class HandStrength : MonoBehaviour {
 				}
 			} else {
 				//check chan
-				if (cards[i].Count == 5) {
+				if (cards[i].Count >= 5) {
 					arrWinTypeSanhWin.AddRange (cards[i]);
 					break;
 				}
@@ -565,8 +573,15 @@ public class HandStrength : MonoBehaviour {
 				}
 			}
 		}
-		// A flush plus any straight-length run is graded as a straight flush, even when the run is
-		// not in the flush suit. The top-five sum of 60 alone upgrades it to THUNG_PHA_SANH.
+		// A straight flush needs its run, and a royal flush its ten to ace, in the flush suit, so
+		// the flush suit's cards are checked alone. A flush outranks a plain straight either way.
+		if (isThungWin && arrWinTypeThungWin.Count < arr.Count) {
+			ETypeCardPoker typeDongChat = CheckThungSanh (arrWinTypeThungWin, checkDrawHand).winType;
+			isFlushWin = typeDongChat == ETypeCardPoker.THUNG_PHA_SANH;
+			if (typeDongChat < ETypeCardPoker.SANH_DONG_CHAT) {
+				arrWinTypeSanhWin.Clear ();
+			}
+		}
 		if (isThungWin && arrWinTypeSanhWin.Count >= minNumberForCheck) {
 			if (isFlushWin) {
 				entity.winType = ETypeCardPoker.THUNG_PHA_SANH;

@@ -36,6 +36,12 @@ public class HandRulesTests
 			(new[] { 13, 26 }, new[] { 39, 52, 5, 18 }, 7, "poker_tu_quy"),      // quads beat the pair beside them
 			(new[] { 1, 5 }, new[] { 7, 9, 12, 20, 40 }, 5, "poker_thung"),      // river flush with a hole card
 			(new[] { 13, 26 }, new[] { 39, 5, 18, 31, 9 }, 6, "poker_cu_lu"),    // two trips make a full house
+			(new[] { 6, 7 }, new int[0], 4, "poker_mauthau"),                    // 7 8 suited
+			(new[] { 13, 14 }, new[] { 28, 42, 4 }, 6, "poker_sanh"),            // A 2 3 4 5: the ace counts low
+			(new[] { 7, 21 }, new[] { 30, 44, 6, 33 }, 6, "poker_sanh"),         // 5 to 9 with an 8 in hand and on the board
+			(new[] { 3, 17 }, new[] { 5, 19, 33, 47, 25 }, 5, "poker_sanh"),     // six in a row, 4 to 9
+			(new[] { 1, 8 }, new[] { 4, 5, 12, 45, 33 }, 5, "poker_thung"),      // a spade flush and a straight of mixed suits
+			(new[] { 8, 9 }, new[] { 10, 11, 12, 25, 36 }, 7, "poker_sanh_dong_chat"), // 9 to K of spades, a second K and J
 		};
 		foreach (var c in cases)
 		{
