@@ -92,10 +92,10 @@ public class NotiNewsViewScript : BaseAppScript
         }
         else
         {
-            // The stored position is relative to the centre, so -0.5..0.5 maps across the whole
-            // width; e.g. 0.25 on 1620 gives 1215.
-            float x = BkgContentSize.x * (notiViewDataNew.posButtonClose.x + 0.5f);
-            float y = BkgContentSize.y * (notiViewDataNew.posButtonClose.y + 0.5f);
+            // The stored position is relative to the centre, as the local position is, so
+            // -0.5..0.5 maps across the whole width; e.g. 0.25 on 1620 gives 405.
+            float x = BkgContentSize.x * notiViewDataNew.posButtonClose.x;
+            float y = BkgContentSize.y * notiViewDataNew.posButtonClose.y;
             btn_close.transform.localPosition = new Vector2(x, y);
         }
 
@@ -109,7 +109,11 @@ public class NotiNewsViewScript : BaseAppScript
         }));
 
         // Button objects are pooled in listButton and reused across notices; the pool only grows,
-        // and extra buttons from a longer earlier notice are not hidden here.
+        // and extra buttons from a longer earlier notice are hidden.
+        for (int i = notiViewDataNew.arrButton.Count; i < listButton.Count; i++)
+        {
+            listButton[i].gameObject.SetActive(false);
+        }
         for (int i = 0; i < notiViewDataNew.arrButton.Count; i++)
         {
             UIButton btn;

@@ -57,6 +57,7 @@ public class ShopTests
 				NewsPage("n1", NewsButton("suggestbet", 8005), NewsButton("capsa"), NewsButton("openlink", 0, "http://127.0.0.1:8080/promo?u=%userid%&t=%logintype%")),
 				NewsPage("n2", NewsButton("share"), NewsButton("card"))),
 		};
+		news["data"][1]["posButtonClose"] = new JArray(-0.5, 0.25);
 		var view = Open<NotiNewsViewScript>(play, "tap SocketIOController.HandleNoti " + news.ToString(Newtonsoft.Json.Formatting.None));
 		GameObject popup = view.gameObject.GetComponentInChildren<UIPopUp>(true).gameObject;
 		Assert.True(play.Until(() => popup.activeSelf), "the first page shows");
@@ -71,6 +72,9 @@ public class ShopTests
 		Sprite shown = pooled.sprite;
 		play.Do("tap NotiNewsViewScript.OnBack");
 		Assert.True(play.Until(() => pooled.sprite != shown), "the pooled button shows again as card");
+		Assert.False(Part(view, "openlink").activeSelf, "the first page's third button stays shown");
+		Vector3 close = view.gameObject.GetComponentsInChildren<UIButton>(true).Single(x => x.name == "btn_close").transform.localPosition;
+		Assert.Equal((-540f, 155f), (close.x, close.y)); // the left edge, a quarter up, of 1080x620 around the centre
 		play.Run(0.5f);
 		Assert.True(popup.activeSelf, "the second page stays shown after the first one's close");
 		Tap<UIButton>(play, view, x => x.name == "share");
